@@ -1,0 +1,61 @@
+using UnityEngine;
+using Facebook.Unity;
+
+namespace DorteRia
+{
+	/// <summary>
+	/// Snapshot of the player's spending, progress and inventory, sent as a single event.
+	/// </summary>
+	public class DailyPlayerStatusAppEvent : AppEventBase
+	{
+		string APPEVENT_NAME = "DAILY_PLAYER_STATUS";
+
+		public DailyPlayerStatusAppEvent()
+		{
+		}
+
+		public void makeAndFlushEvent()
+		{
+			if (FB.IsInitialized == false)
+				return;
+
+			BasicUserData userData = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData;
+
+			_params["PLAYER_ACCOUNT_CONNECTED_TO"] = AppEventUtil.UserAccountPlatform();
+
+			_params["DEVICE_PLATFORM"] = AppEventUtil.GetDevicePlatform();
+
+			_params["PLAYER_TOTAL_SPENT_IN_DOLLAR"] = userData.pay_total;
+			_params["PLAYER_TOTAL_PURCHASE_COUNT"] = userData.pay_cnt;
+			_params["PLAYER_AVERAGE_PRICE_PER_PURCHASE"] = AppEventUtil.GetUserAveragePurchase();
+
+			// Always reported as "NO"; this event never reads any ad data.
+			_params["DID_PLAYER_EVER_WATCH_REWARD_AD"] = "NO";
+			_params["DID_PLAYER_EVER_PAY"] = userData.pay_cnt > 0 ? "YES" : "NO";
+
+			_params["PLAYER_DAYS_SINCE_INSTALL"] = AppEventUtil.GetDaysSinceInstall();
+			_params["PLAYER_DATE_OF_INSTALL"] = AppEventUtil.GetDateOfInstall();
+			_params["PLAYER_DAYS_SINCE_LAST_PURCHASE"] = AppEventUtil.GetDaysSinceLastPurchase();
+			_params["PLAYER_DAYS_SINCE_LAST_SESSION_END"] = AppEventUtil.GetDaysSinceLastSessionEnd();
+			_params["PLAYER_LEVEL_HIGHEST_PLAYABLE"] = AppEventUtil.GetHighestPlayableLevel();
+			_params["PLAYER_RANGE_50_HIGHEST_PLAYABLE"] = AppEventUtil.GetHighestPlayableLevel50Range();
+
+			_params["TRAILER_STAGE_NUMBER"] = AppEventUtil.GetTrailerStageNum();
+
+			// Passing -1 here, instead of a stage number, asks for progress without naming a
+			// specific stage.
+			_params["TRAILER_STAGE_PROGRESS"] = AppEventUtil.GetTrailerOpenedFurnitureNum(-1);
+			_params["PLAYER_JEWEL_BALANCE_BEFORE_EVENT"] = userData.credit;
+			_params["PLAYER_COIN_BALANCE_BEFORE_EVENT"] = userData.coin;
+			_params["PLAYER_ITEM_REMAINS_ERASER"] = AppEventUtil.GetItemErasePossNum();
+			_params["PLAYER_ITEM_REMAINS_SCISSORS"] = AppEventUtil.GetItemScissorsPossNum();
+
+			FB.LogAppEvent(APPEVENT_NAME, 1, _params);
+
+			AppEventBase.SendAppEventToJandi(APPEVENT_NAME, 1, _params);
+
+		}
+
+	}
+
+}
