@@ -12,6 +12,7 @@ using BestHTTP;
 using System.Net.NetworkInformation;
 
 using DorteRia.PopupSystem;
+using DorteRia.PlayOn.RunAway.Ingame;
 
 namespace DorteRia
 {
@@ -108,7 +109,7 @@ namespace DorteRia
 
         HTTPRequest SendPacketToServer(string strData_, string strURI_, E_Packet ePacket_)
         {
-            HTTPRequest request = GetHttpRequest(Utility.UseStringBuilder("{0}{1}", "https://api.game-server.example/v1", strURI_));
+            HTTPRequest request = GetHttpRequest(Utility.UseStringBuilder("{0}{1}", GameConfig.SERVER_URL, strURI_));
             _listUseRequest.Add(request);
 
             request.SetHeader("Content-Type", "application/json");

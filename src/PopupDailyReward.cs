@@ -3,6 +3,7 @@ using System.Collections;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
+using DorteRia.PlayOn.RunAway.Ingame;
 
 namespace DorteRia
 {

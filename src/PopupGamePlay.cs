@@ -245,7 +245,7 @@ namespace DorteRia
         {
             OnClickCancel();
 
-            PopupSingletonForGameObject<PopupManager, AbstractPopup>.Instance.Show<PopupItemShop>(E_Resource.PopupItemShop).Set(itemID_);
+            PopupSingletonForGameObject<PopupManager, AbstractPopup>.Instance.Show<PopupItemShop>(E_Resource.PopupItemShop).Set(itemID_, null);
         }
 
         void ShowClearCondition(string clearCondition)

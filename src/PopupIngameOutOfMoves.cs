@@ -5,6 +5,7 @@ using DG.Tweening;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
+using DorteRia.PlayOn.RunAway.Ingame;
 
 namespace DorteRia
 {
@@ -375,7 +376,7 @@ namespace DorteRia
 
                 // Background music was stopped in OnShow, so it is resumed here. The track
                 // alternates on the parity of gid.
-                SingletonForGameObject<SoundManager>.Instance.bgm.Play(SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.gid % 2 == 0 ? E_BGM.BGM01 : E_BGM.BGM02);
+                SingletonForGameObject<SoundManager>.Instance.bgm.Play(SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.gid % 2 == 0 ? E_BGM.st_bgm_ingame_playing_1 : E_BGM.st_bgm_ingame_playing_2);
 
                 Singleton<NetworkManager>.Instance.ShopHardCurrencyItem(41);
 

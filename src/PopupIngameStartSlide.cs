@@ -147,7 +147,7 @@ namespace DorteRia
         {
             base.OnHide();
 
-            SingletonForGameObject<SoundManager>.Instance.bgm.Play(SingletonForGameObject<GameState>.Instance.CurrentLevel % 2 == 0 ? E_BGM.BGM01 : E_BGM.BGM02);
+            SingletonForGameObject<SoundManager>.Instance.bgm.Play(SingletonForGameObject<GameState>.Instance.CurrentLevel % 2 == 0 ? E_BGM.st_bgm_ingame_playing_1 : E_BGM.st_bgm_ingame_playing_2);
         }
         
         public void Set(Action onClose_)

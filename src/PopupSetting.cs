@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using Facebook.Unity;
 using System.Collections;
 using System.Collections.Generic;
+using DorteRia.PlayOn.RunAway.Ingame;
 
 namespace DorteRia
 {
@@ -196,7 +197,7 @@ namespace DorteRia
 			// The picture is only fetched when the SDK is ready and a token exists, since
 			// CurrentAccessToken is read here.
 			if(FB.IsInitialized && FB.IsLoggedIn)
-				StartCoroutine(GetFBPicture(AccessToken.CurrentAccessToken.UserId));
+				StartCoroutine(GetFBPicture(Facebook.Unity.AccessToken.CurrentAccessToken.UserId));
 		}
 
 		public IEnumerator GetFBPicture(string facebookId)
@@ -262,7 +263,7 @@ namespace DorteRia
 			// Reads FB.IsLoggedIn, not the result, so a cancelled or failed login does nothing.
 			if(FB.IsLoggedIn)
 			{
-				AccessToken aToken = AccessToken.CurrentAccessToken;
+				Facebook.Unity.AccessToken aToken = Facebook.Unity.AccessToken.CurrentAccessToken;
 
 				SingletonForGameObject<DataSyncManager>.Instance.OnFacebookAccountConnected(aToken.UserId, UpdateDataComplete);
 			}
