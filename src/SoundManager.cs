@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace DorteRia
@@ -280,5 +281,155 @@ public enum E_JEWEL_FOR_WHAT
     MOVE,
     INGAMEITEM,
     BOOSTERS
+}
+
+/// <summary>
+/// Effect sounds, named after their clips (loaded by name from Resources).
+/// </summary>
+public enum E_SFX
+{
+	pt_sfx_common_button,
+	pt_sfx_lobby_build_complete,
+	st_bgm_ingame_finale_end,
+	st_sfx_common_button_tap,
+	st_sfx_common_feedback_negative,
+	st_sfx_common_feedback_positive,
+	st_sfx_common_pop_in,
+	st_sfx_common_pop_out,
+	st_sfx_common_slate_crak,
+	st_sfx_item_focus,
+	st_sfx_item_select,
+	st_sfx_level_combo_cheer,
+	st_sfx_level_fail,
+	st_sfx_level_heart_brake,
+	st_sfx_level_mission_clear,
+	st_sfx_level_out_of_moves,
+	st_sfx_level_start,
+	st_sfx_lobby_chapter_complete,
+	st_sfx_lobby_collect,
+	st_sfx_meta_design_select
+}
+
+/// <summary>
+/// Plays effects and music on two AudioSources of its own. The on/off switches are kept in
+/// PlayerPrefs (on by default); nothing plays while a switch is off.
+/// </summary>
+public class SoundManager : SingletonForGameObject<SoundManager>
+{
+	private const string KEY_BGM_ON = "sound_bgm_on";
+	private const string KEY_SFX_ON = "sound_sfx_on";
+
+	public SfxPlayer sfx;
+	public BgmPlayer bgm;
+
+	protected override void DorteRiaAwake()
+	{
+		sfx = new SfxPlayer(this, gameObject.AddComponent<AudioSource>());
+		bgm = new BgmPlayer(this, gameObject.AddComponent<AudioSource>());
+	}
+
+	/// <summary>
+	/// Turning music off stops it; turning it on again resumes the last track.
+	/// </summary>
+	public bool isBGMOn
+	{
+		get { return PlayerPrefs.GetInt(KEY_BGM_ON, 1) == 1; }
+		set
+		{
+			PlayerPrefs.SetInt(KEY_BGM_ON, value ? 1 : 0);
+			PlayerPrefs.Save();
+			bgm.OnSwitch(value);
+		}
+	}
+
+	public bool isSFXOn
+	{
+		get { return PlayerPrefs.GetInt(KEY_SFX_ON, 1) == 1; }
+		set
+		{
+			PlayerPrefs.SetInt(KEY_SFX_ON, value ? 1 : 0);
+			PlayerPrefs.Save();
+		}
+	}
+}
+
+public class SfxPlayer
+{
+	private SoundManager _manager;
+	private AudioSource _source;
+	private Dictionary<E_SFX, AudioClip> _clipDic = new Dictionary<E_SFX, AudioClip>();
+
+	public SfxPlayer(SoundManager manager_, AudioSource source_)
+	{
+		_manager = manager_;
+		_source = source_;
+	}
+
+	public void Play(E_SFX sfx_)
+	{
+		if (_manager.isSFXOn == false)
+		{
+			return;
+		}
+
+		AudioClip clip;
+		if (_clipDic.TryGetValue(sfx_, out clip) == false)
+		{
+			clip = Resources.Load<AudioClip>(sfx_.ToString());
+			_clipDic[sfx_] = clip;
+		}
+		_source.PlayOneShot(clip);
+	}
+}
+
+public class BgmPlayer
+{
+	private SoundManager _manager;
+	private AudioSource _source;
+	// The track asked for last, kept while music is off so it resumes when turned on.
+	private bool _hasTrack;
+	private E_BGM _track;
+
+	public BgmPlayer(SoundManager manager_, AudioSource source_)
+	{
+		_manager = manager_;
+		_source = source_;
+		_source.loop = true;
+	}
+
+	/// <summary>
+	/// Asking for the track already playing keeps it going instead of restarting it.
+	/// </summary>
+	public void Play(E_BGM bgm_)
+	{
+		bool isSame = _hasTrack && _track == bgm_ && _source.isPlaying;
+		_hasTrack = true;
+		_track = bgm_;
+		if (_manager.isBGMOn == false || isSame)
+		{
+			return;
+		}
+
+		_source.clip = Resources.Load<AudioClip>(bgm_.ToString());
+		_source.Play();
+	}
+
+	public void Stop()
+	{
+		_hasTrack = false;
+		_source.Stop();
+	}
+
+	internal void OnSwitch(bool isOn_)
+	{
+		if (isOn_ == false)
+		{
+			_source.Stop();
+		}
+		else if (_hasTrack)
+		{
+			Play(_track);
+		}
+	}
 }
 }

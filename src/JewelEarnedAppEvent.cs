@@ -1,0 +1,43 @@
+using UnityEngine;
+using Facebook.Unity;
+
+namespace DorteRia
+{
+	/// <summary>
+	/// Jewels earned and how; the caller sets the three public fields first.
+	/// </summary>
+	public class JewelEarnedAppEvent : AppEventBase
+	{
+		string APPEVENT_NAME = "JEWEL_EARNED";
+
+		public int HOW_MANY_JEWELS = 0;
+		public int PLAYER_JEWEL_BALANCE_BEFORE_EVENT = 0;
+		public string EARNED_BY = string.Empty;
+
+		public JewelEarnedAppEvent()
+		{
+		}
+
+		public void makeAndFlushEvent()
+		{
+			if (FB.IsInitialized == false)
+				return;
+
+			BasicUserData userData = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData;
+			_params["HOW_MANY_JEWELS"] = HOW_MANY_JEWELS;
+			_params["PLAYER_JEWEL_BALANCE_BEFORE_EVENT"] = PLAYER_JEWEL_BALANCE_BEFORE_EVENT;
+			_params["EARNED_BY"] = EARNED_BY;
+			_params["PLAYER_TOTAL_PURCHASE_COUNT"] = userData.pay_cnt;
+			_params["PLAYER_TOTAL_SPENT_IN_DOLLAR"] = userData.pay_total;
+			_params["DID_PLAYER_EVER_PAY"] = userData.pay_cnt > 0 ? "YES" : "NO";
+			_params["PLAYER_DAYS_SINCE_INSTALL"] = AppEventUtil.GetDaysSinceInstall();
+			_params["PLAYER_LEVEL_HIGHEST_PLAYABLE"] = AppEventUtil.GetHighestPlayableLevel();
+			_params["PLAYER_RANGE_50_HIGHEST_PLAYABLE"] = AppEventUtil.GetHighestPlayableLevel50Range();
+
+			FB.LogAppEvent(APPEVENT_NAME, HOW_MANY_JEWELS, _params);
+
+			AppEventBase.SendAppEventToJandi(APPEVENT_NAME, HOW_MANY_JEWELS, _params);
+		}
+	}
+
+}

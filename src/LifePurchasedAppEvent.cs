@@ -1,0 +1,39 @@
+using UnityEngine;
+using Facebook.Unity;
+
+namespace DorteRia
+{
+	/// <summary>
+	/// Lives bought with jewels; the caller sets the balance before the spend.
+	/// </summary>
+	public class LifePurchasedAppEvent : AppEventBase
+	{
+		string APPEVENT_NAME = "LIFE_PURCHASED";
+
+		public int PLAYER_JEWEL_BALANCE_BEFORE_EVENT = 0;
+
+		public LifePurchasedAppEvent()
+		{
+		}
+
+		public void makeAndFlushEvent()
+		{
+			if (FB.IsInitialized == false)
+				return;
+
+			BasicUserData userData = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData;
+			_params["PLAYER_JEWEL_BALANCE_BEFORE_EVENT"] = PLAYER_JEWEL_BALANCE_BEFORE_EVENT;
+			_params["PLAYER_LIFE_REMAINS"] = SingletonForGameObject<LifeManager>.Instance.currentLife;
+			_params["PLAYER_TOTAL_SPENT_IN_DOLLAR"] = userData.pay_total;
+			_params["DID_PLAYER_EVER_PAY"] = userData.pay_cnt > 0 ? "YES" : "NO";
+			_params["PLAYER_DAYS_SINCE_INSTALL"] = AppEventUtil.GetDaysSinceInstall();
+			_params["PLAYER_LEVEL_HIGHEST_PLAYABLE"] = AppEventUtil.GetHighestPlayableLevel();
+			_params["PLAYER_RANGE_50_HIGHEST_PLAYABLE"] = AppEventUtil.GetHighestPlayableLevel50Range();
+
+			FB.LogAppEvent(APPEVENT_NAME, 1, _params);
+
+			AppEventBase.SendAppEventToJandi(APPEVENT_NAME, 1, _params);
+		}
+	}
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace DorteRia
+{
+	/// <summary>
+	/// Long-press handler of furniture objects.
+	/// </summary>
+	public class LongClickButton : MonoBehaviour
+	{
+	}
+}

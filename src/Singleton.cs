@@ -1,0 +1,27 @@
+namespace DorteRia
+{
+	/// <summary>
+	/// Plain (non-component) singleton, created on first use.
+	/// </summary>
+	public class Singleton<T> where T : class, new()
+	{
+		private static T _instance;
+
+		public static T Instance
+		{
+			get
+			{
+				if (_instance == null)
+				{
+					_instance = new T();
+				}
+				return _instance;
+			}
+		}
+
+		public static T instance
+		{
+			get { return Instance; }
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace DorteRia
+{
+	/// <summary>
+	/// How a SlidableUIBase panel slides; no kind is named by the game yet.
+	/// </summary>
+	public enum SlideType
+	{
+	}
+}
