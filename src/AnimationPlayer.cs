@@ -21,12 +21,13 @@ namespace DorteRia
 		}
 
 		/// <summary>
-		/// Plays once; onComplete fires when it ends, not when it is replaced first.
+		/// Plays once; onComplete fires once, when the skeleton next finishes an animation (this one,
+		/// or the one that replaced it on the track).
 		/// </summary>
 		public static void PlaySpine(SkeletonAnimation sk, string animName, Action onComplete)
 		{
 			sk.enabled = true;
-			TrackEntry entry = sk.AnimationState.SetAnimation(0, animName, false);
+			sk.AnimationState.SetAnimation(0, animName, false);
 			if (onComplete == null)
 			{
 				return;
@@ -35,10 +36,10 @@ namespace DorteRia
 			Spine.AnimationState.TrackEntryDelegate handler = null;
 			handler = delegate(TrackEntry trackEntry_)
 			{
-				entry.Complete -= handler;
+				sk.AnimationState.Complete -= handler;
 				onComplete();
 			};
-			entry.Complete += handler;
+			sk.AnimationState.Complete += handler;
 		}
 
 		/// <summary>

@@ -13,11 +13,6 @@ namespace DorteRia
 	public class Loader : SingletonForGameObject<Loader>
 	{
 		/// <summary>
-		/// Verify waits this long for the attribution result, whose acquisition type it sends; after
-		/// that it goes without it (AppsflyerManager.hasTimeout).
-		/// </summary>
-		private const float CONVERSION_WAIT_SECONDS = 3f;
-		/// <summary>
 		/// Longest wait, from the same start, for the first reachability check of the server.
 		/// </summary>
 		private const float NET_WAIT_SECONDS = 10f;
@@ -40,24 +35,16 @@ namespace DorteRia
 
 			FB.Init();
 			// The first use creates these; the attribution starts in its Start, the reachability
-			// check at once.
+			// check at once. AppEventManager.init waits for verify, which tells a new member.
 			AppsflyerManager appsflyer = SingletonForGameObject<AppsflyerManager>.Instance;
-			SingletonForGameObject<AppEventManager>.Instance.init();
 			IRVManager irv = SingletonForGameObject<IRVManager>.Instance;
 
-			StartCoroutine(VerifyStep(appsflyer, irv));
+			StartCoroutine(VerifyStep(irv));
 		}
 
-		private IEnumerator VerifyStep(AppsflyerManager appsflyer_, IRVManager irv_)
+		private IEnumerator VerifyStep(IRVManager irv_)
 		{
 			float waited = 0f;
-			while (appsflyer_.hasConversionCallback == false && waited < CONVERSION_WAIT_SECONDS)
-			{
-				waited += Time.deltaTime;
-				yield return null;
-			}
-			appsflyer_.hasTimeout = !appsflyer_.hasConversionCallback;
-
 			while (irv_.currentNetStatus == InternetReachabilityVerifier.Status.PendingVerification && waited < NET_WAIT_SECONDS)
 			{
 				waited += Time.deltaTime;
@@ -82,6 +69,7 @@ namespace DorteRia
 		private void OnVerifySuccess()
 		{
 			Debug.Log(Utility.UseStringBuilder("[Loader] verify ok: uid {0}, new member {1}", GameConfig.CA_UID, GameConfig.IS_NEWMEMBER));
+			SingletonForGameObject<AppEventManager>.Instance.init();
 			Debug.Log("[Loader] config");
 			Singleton<NetworkManager>.Instance.Config();
 		}
@@ -147,6 +135,7 @@ namespace DorteRia
 		{
 			Debug.Log("[Loader] local mode");
 			GameConfig.IS_LOCAL = true;
+			SingletonForGameObject<AppEventManager>.Instance.init();
 			// No server versions: an empty list, so the shops still find one.
 			SingletonForGameObject<DataManager>.Instance.GetUserData().ParseSpecVersionData(null);
 			StartLobby();

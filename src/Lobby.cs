@@ -48,16 +48,16 @@ namespace DorteRia
 			SingletonForGameObject<SoundManager>.Instance.bgm.Play(E_BGM.st_bgm_lobby_default);
 			SingletonForGameObject<SceneTransitionManager>.Instance.isSceneReady = true;
 
-			// The daily reward comes first; the start dialogue follows its close.
+			// The daily reward comes first; the rest of the start follows its close.
 			_isStartScriptWaiting = param != null && param.state == SceneParamData.State.TYPE1;
 			if (GameConfig.HAS_DAILY_REWARD)
 			{
 				GameConfig.HAS_DAILY_REWARD = false;
-				PopupSingletonForGameObject<PopupManager, AbstractPopup>.Instance.Show<PopupDailyReward>(E_Resource.PopupDailyReward).Set(PlayStartScript);
+				PopupSingletonForGameObject<PopupManager, AbstractPopup>.Instance.Show<PopupDailyReward>(E_Resource.PopupDailyReward).Set(OnLobbyReady);
 			}
 			else
 			{
-				PlayStartScript();
+				OnLobbyReady();
 			}
 		}
 
@@ -74,12 +74,23 @@ namespace DorteRia
 			SingletonForGameObject<TrailerManager>.Instance.gameObject.SetActive(isVisible_);
 		}
 
-		private void PlayStartScript()
+		/// <summary>
+		/// An episode whose last furniture was bought before the game closed is finished now;
+		/// otherwise the start dialogue plays when its start was not passed.
+		/// </summary>
+		private void OnLobbyReady()
 		{
-			if (_isStartScriptWaiting == false)
-				return;
-			_isStartScriptWaiting = false;
-			SingletonForGameObject<ScriptManager>.Instance.PlayScript(UserData.FOCUSED_EPISODE, ScriptManager.SCRIPT_START, null);
+			int episode = UserData.FOCUSED_EPISODE;
+			if (episode == GetBasicUserData().episodeID && IsEpisodeComplete(episode))
+			{
+				List<Table_furnitureRow> rowList = SingletonForGameObject<DataManager>.Instance.GetSpecData().furnitureSpecData.GetEpisodeFurniture(episode).furnitureRowList;
+				StartCoroutine(EpisodeCompleteStep(episode, rowList[rowList.Count - 1].furnitureID));
+			}
+			else if (_isStartScriptWaiting)
+			{
+				_isStartScriptWaiting = false;
+				SingletonForGameObject<ScriptManager>.Instance.PlayScript(episode, ScriptManager.SCRIPT_START, null);
+			}
 		}
 
 		#region Level start

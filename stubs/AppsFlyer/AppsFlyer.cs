@@ -1,5 +1,5 @@
 // Stand-in for the AppsFlyer attribution plug-in (legacy static API, global namespace), plain: no network; after
-// init the conversion result, marking the install organic, reaches AppsFlyerTrackerCallbacks on the next frame
+// init the conversion result, marking the install organic, reaches AppsFlyerTrackerCallbacks a second later
 // (through a coroutine on a "[AppsFlyer]" object, as the native SDK would message the callback object).
 using System;
 using System.Collections;
@@ -44,7 +44,7 @@ public class AppsFlyer : MonoBehaviour
 
 	static IEnumerator DeliverConversion(GameObject go, string json)
 	{
-		yield return null;
+		yield return new WaitForSeconds(1f);
 		AppsFlyerTrackerCallbacks.conversionJSONData = json;
 		if (AppsFlyerTrackerCallbacks.OnConversionComplete != null)
 			AppsFlyerTrackerCallbacks.OnConversionComplete();

@@ -148,6 +148,8 @@ namespace UnityEngine
 
 		internal static void Refresh(GameObject go)
 		{
+			if (go.activeInHierarchy)
+				go._wasActive = true;
 			foreach (Component c in go._components.ToArray())
 				if (c is MonoBehaviour)
 					UpdateState((MonoBehaviour)c);
@@ -185,10 +187,11 @@ namespace UnityEngine
 
 		static void DestroyTree(GameObject go)
 		{
-			foreach (Transform child in go.transform._children.ToArray())
-				DestroyTree(child.gameObject);
+			// Parent first: a child that the parent's OnDestroy moves out of the tree survives.
 			foreach (Component c in go._components.ToArray())
 				DestroyComponent(c);
+			foreach (Transform child in go.transform._children.ToArray())
+				DestroyTree(child.gameObject);
 			go._destroyed = true;
 			Objects.Remove(go);
 		}

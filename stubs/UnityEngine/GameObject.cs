@@ -12,6 +12,8 @@ namespace UnityEngine
 		internal bool _placeholder;
 		/// <summary>A prefab asset (its root): outside the scene, so never active in the hierarchy.</summary>
 		internal bool _asset;
+		/// <summary>Has been active in the hierarchy at some time.</summary>
+		internal bool _wasActive;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
@@ -99,9 +101,17 @@ namespace UnityEngine
 			foreach (Component c in _components)
 				if (type.IsInstanceOfType(c))
 					return c;
-			if (_placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
-				return AddComponent(type);
-			return null;
+			if (!_placeholder || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
+				return null;
+			Component added = AddComponent(type);
+			MonoBehaviour b = added as MonoBehaviour;
+			// As if it had come with the prefab: awoken already if its object has been active before.
+			if (b != null && _wasActive && !b._awoken)
+			{
+				b._awoken = true;
+				Engine.Send(b, "Awake");
+			}
+			return added;
 		}
 
 		public T[] GetComponents<T>()

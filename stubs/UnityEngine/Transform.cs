@@ -44,8 +44,6 @@ namespace UnityEngine
 
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
-			if (parent == _parent)
-				return;
 			Vector3 worldPosition = position;
 			Quaternion worldRotation = rotation;
 			Vector3 worldScale = lossyScale;
