@@ -13,10 +13,6 @@ namespace DorteRia
 	public class Loader : SingletonForGameObject<Loader>
 	{
 		/// <summary>
-		/// Longest wait, from the same start, for the first reachability check of the server.
-		/// </summary>
-		private const float NET_WAIT_SECONDS = 10f;
-		/// <summary>
 		/// NetworkManager's code for a request that got no answer.
 		/// </summary>
 		private const int NO_ANSWER_ERROR = -1;
@@ -44,10 +40,9 @@ namespace DorteRia
 
 		private IEnumerator VerifyStep(IRVManager irv_)
 		{
-			float waited = 0f;
-			while (irv_.currentNetStatus == InternetReachabilityVerifier.Status.PendingVerification && waited < NET_WAIT_SECONDS)
+			// The first reachability check ends by itself, answered or timed out.
+			while (irv_.currentNetStatus == InternetReachabilityVerifier.Status.PendingVerification)
 			{
-				waited += Time.deltaTime;
 				yield return null;
 			}
 
