@@ -23,6 +23,7 @@ namespace DorteRia.Tests
 		public static readonly string ServerPrefix;
 		public static readonly GameServer.Server Server;
 		static readonly StringWriter _log = new StringWriter();
+		static readonly List<KeyValuePair<FieldInfo, object>> _launchStatics = new List<KeyValuePair<FieldInfo, object>>();
 
 		static Game()
 		{
@@ -36,12 +37,15 @@ namespace DorteRia.Tests
 			Server = new GameServer.Server(ServerPrefix);
 			Server.Start();
 			Console.SetOut(new Tee(Console.Out, _log));
+			foreach (Type t in typeof(GameConfig).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).Where(f => !f.IsLiteral && !f.IsInitOnly))
+					_launchStatics.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(null)));
 		}
 
 		/// <summary>The lines the game printed since the last Fresh().</summary>
 		public static string Log { get { lock (_log) return _log.ToString(); } }
 
-		/// <summary>An empty scene, no saved data, and the game's plain singletons and settings as at launch.</summary>
+		/// <summary>An empty scene, no saved data, and the game's plain singletons and static settings as at launch.</summary>
 		public static void Fresh()
 		{
 			Engine.Reset();
@@ -50,7 +54,9 @@ namespace DorteRia.Tests
 			PlayerPrefs.DeleteAll();
 			foreach (Type t in typeof(GameConfig).Assembly.GetTypes().Where(t => !t.IsGenericType && IsPlainSingleton(t)))
 				typeof(Singleton<>).MakeGenericType(t).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			typeof(GameConfig).TypeInitializer.Invoke(null, null);
+			foreach (KeyValuePair<FieldInfo, object> launch in _launchStatics)
+				launch.Key.SetValue(null, launch.Value);
+			GameConfig.SERVER_URL = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 			Facebook.Unity.FB.LogOut();
 			LocalNotifications.DeviceNotifications.CancelAll();
 			lock (_log) _log.GetStringBuilder().Clear();
