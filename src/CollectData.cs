@@ -8,14 +8,15 @@ namespace DorteRia
 	/// </summary>
 	public class CollectData
 	{
-		public int type;
 		public int targetcount;
 		public int currentcount;
+
+		private int _type;
 
 		public void ParseData(string s)
 		{
 			string[] parts = s.Split(',');
-			type = int.Parse(parts[0]);
+			_type = int.Parse(parts[0]);
 			targetcount = int.Parse(parts[1]);
 			currentcount = targetcount;
 		}
@@ -25,7 +26,7 @@ namespace DorteRia
 		/// </summary>
 		public Sprite GetTargetIcon()
 		{
-			return Resources.Load<Sprite>(Utility.UseStringBuilder("collect_target_{0}", type));
+			return Resources.Load<Sprite>(Utility.UseStringBuilder("collect_target_{0}", _type));
 		}
 	}
 }

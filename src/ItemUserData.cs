@@ -10,7 +10,12 @@ namespace DorteRia
 	/// </summary>
 	public class ItemUserData
 	{
-		private static readonly int[] ITEM_IDX_LIST = { 11, 12, 21, 22, 23, 31, 41, 51 };
+		private static readonly int[] ITEM_IDX_LIST =
+		{
+			ItemDefinition.ITEM_IDX_SINGLE_HAMMER, ItemDefinition.ITEM_IDX_CROSS_HAMMER,
+			ItemDefinition.ITEM_IDX_BOOSTER_PACK_FIRE_BOMB, ItemDefinition.ITEM_IDX_BOOSTER_PACK_TV, ItemDefinition.ITEM_IDX_BOOSTER_PACK_PLANE,
+			ItemDefinition.ITEM_IDX_UNLIMITED_LIFE, ItemDefinition.ITEM_IDX_FIVE_MOVE, ItemDefinition.ITEM_IDX_LIFE
+		};
 
 		private List<ItemUserDataSpec> _specList = new List<ItemUserDataSpec>();
 

@@ -28,14 +28,6 @@ namespace DorteRia
 			}
 		}
 
-		/// <summary>
-		/// True while a live instance exists; reading it never creates one.
-		/// </summary>
-		public static bool HasInstance
-		{
-			get { return _instance != null; }
-		}
-
 		protected virtual void Awake()
 		{
 			_instance = this as T;

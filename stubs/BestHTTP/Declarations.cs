@@ -3,7 +3,7 @@
 namespace BestHTTP.WebSocket
 {
 	public class WebSocket { }
-	public class WebSocketResponse : HTTPResponse { internal WebSocketResponse() : base(101, new byte[0]) { } }
+	public class WebSocketResponse { }
 }
 
 namespace BestHTTP.WebSocket.Frames

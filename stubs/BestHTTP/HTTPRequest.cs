@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace BestHTTP
 {
-	public enum HTTPMethods { Get, Head, Post, Put, Delete, Patch, Merge, Options }
+	public enum HTTPMethods { Get, Post }
 
 	public enum HTTPRequestStates { Initial, Queued, Processing, Finished, Error, Aborted, ConnectionTimedOut, TimedOut }
 
@@ -88,7 +88,7 @@ namespace BestHTTP
 						byte[] data = await answer.Content.ReadAsByteArrayAsync(timeout.Token);
 						Downloaded = data.Length;
 						DownloadLength = (int)(answer.Content.Headers.ContentLength ?? data.Length);
-						Response = new HTTPResponse((int)answer.StatusCode, data);
+						Response = new HTTPResponse(data);
 					}
 					_state = HTTPRequestStates.Finished;
 				}
@@ -136,17 +136,11 @@ namespace BestHTTP
 
 	public class HTTPResponse
 	{
-		internal HTTPResponse(int statusCode, byte[] data)
+		internal HTTPResponse(byte[] data)
 		{
-			StatusCode = statusCode;
-			Data = data;
 			DataAsText = System.Text.Encoding.UTF8.GetString(data);
 		}
 
-		public int StatusCode { get; private set; }
-		/// <summary>2xx.</summary>
-		public bool IsSuccess { get { return StatusCode >= 200 && StatusCode < 300; } }
-		public byte[] Data { get; private set; }
 		public string DataAsText { get; private set; }
 	}
 }

@@ -12,12 +12,12 @@ namespace DG.Tweening
 {
 	public delegate void TweenCallback();
 
-	public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InCubic, OutCubic, InQuart, OutQuart, InQuint, OutQuint, InBack, OutBack }
+	public enum Ease { Linear, InSine, OutSine, InQuad, OutQuad, OutCubic, InQuart, OutQuart, InQuint, OutQuint, InBack, OutBack }
 
 	public enum PathType { Linear, CatmullRom }
 
 	/// <summary>Orientation mode of a path; positions do not depend on it here.</summary>
-	public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
+	public enum PathMode { Full3D, Sidescroller2D }
 
 	public abstract class Tween
 	{
@@ -33,13 +33,6 @@ namespace DG.Tweening
 		{
 			_duration = duration;
 			DOTweenComponent.Add(this);
-		}
-
-		/// <summary>Stops the tween; with complete it first jumps to the end and fires OnComplete.</summary>
-		public void Kill(bool complete = false)
-		{
-			if (complete) Step(float.PositiveInfinity);
-			_active = false;
 		}
 
 		/// <summary>Reads the start value; false when the target is gone.</summary>
@@ -79,9 +72,7 @@ namespace DG.Tweening
 				case Ease.Linear: return t;
 				case Ease.InSine: return 1f - MathF.Cos(t * halfPi);
 				case Ease.OutSine: return MathF.Sin(t * halfPi);
-				case Ease.InOutSine: return -0.5f * (MathF.Cos(MathF.PI * t) - 1f);
 				case Ease.InQuad: return t * t;
-				case Ease.InCubic: return t * t * t;
 				case Ease.OutCubic: return u * u * u + 1f;
 				case Ease.InQuart: return t * t * t * t;
 				case Ease.OutQuart: return 1f - u * u * u * u;
@@ -129,7 +120,7 @@ namespace DG.Tweening
 	{
 		public static T SetEase<T>(this T t, Ease ease) where T : Tween
 		{
-			t._ease = ease == Ease.Unset ? Ease.OutQuad : ease;
+			t._ease = ease;
 			return t;
 		}
 

@@ -12,9 +12,7 @@ namespace Facebook.Unity
 
 	public interface IResult
 	{
-		string Error { get; }
 		bool Cancelled { get; }
-		string RawResult { get; }
 	}
 
 	public interface ILoginResult : IResult
@@ -56,15 +54,9 @@ namespace Facebook.Unity
 			string userId = Environment.GetEnvironmentVariable("FB_USER_ID");
 			LoginResult result = new LoginResult();
 			if (string.IsNullOrEmpty(userId))
-			{
 				result.Cancelled = true;
-				result.RawResult = "{\"cancelled\":true}";
-			}
 			else
-			{
 				AccessToken.CurrentAccessToken = result.AccessToken = new AccessToken(userId);
-				result.RawResult = "{\"user_id\":\"" + userId + "\"}";
-			}
 			Console.WriteLine("FB login " + (result.Cancelled ? "cancelled" : "as " + userId));
 			if (callback != null)
 				callback(result);
@@ -97,9 +89,7 @@ namespace Facebook.Unity
 
 		class LoginResult : ILoginResult
 		{
-			public string Error { get; set; }
 			public bool Cancelled { get; set; }
-			public string RawResult { get; set; }
 			public AccessToken AccessToken { get; set; }
 		}
 	}

@@ -8,7 +8,7 @@ using UnityEngine;
 
 public class InternetReachabilityVerifier : MonoBehaviour
 {
-	public enum Status { Offline, PendingVerification, Error, Mismatch, NetVerified }
+	public enum Status { Offline, PendingVerification, NetVerified }
 
 	const float CheckInterval = 5f;
 	static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(3) };

@@ -1,7 +1,8 @@
 // Stand-in for the Spine runtime (Esoteric Software; namespaces Spine and Spine.Unity, 3.x layout):
 // plain, nothing is drawn. It records the skin and the animation set per track; a non-looping animation
-// completes (its TrackEntry's and the AnimationState's Complete events fire once) after one second of
+// completes (the AnimationState's Complete event fires once) after one second of
 // engine time, advanced by the SkeletonAnimation's Update. A looping animation never fires Complete.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,8 +10,6 @@ namespace Spine
 {
 	public class Skeleton
 	{
-		internal object _owner;
-
 		/// <summary>Name of the skin last set (null until SetSkin).</summary>
 		public string SkinName { get; private set; }
 
@@ -39,13 +38,6 @@ namespace Spine
 		public int TrackIndex { get; private set; }
 		public string AnimationName { get; private set; }
 		public bool Loop { get; private set; }
-
-		public event AnimationState.TrackEntryDelegate Complete;
-
-		internal void OnComplete()
-		{
-			if (Complete != null) Complete(this);
-		}
 	}
 
 	public class AnimationState
@@ -55,7 +47,6 @@ namespace Spine
 
 		public delegate void TrackEntryDelegate(TrackEntry trackEntry);
 
-		internal object _owner;
 		readonly Dictionary<int, TrackEntry> _tracks = new Dictionary<int, TrackEntry>();
 
 		public event TrackEntryDelegate Complete;
@@ -88,7 +79,6 @@ namespace Spine
 				entry._time += deltaTime;
 				if (entry._time < Duration) continue;
 				entry._completed = true;
-				entry.OnComplete();
 				if (Complete != null) Complete(entry);
 			}
 		}
@@ -97,30 +87,17 @@ namespace Spine
 
 namespace Spine.Unity
 {
+	/// <summary>The skeleton and animation state are runtime objects, not serialized: a copy made by Instantiate gets its own.</summary>
 	public class SkeletonRenderer : MonoBehaviour
 	{
-		public Skeleton skeleton = new Skeleton();
-
-		/// <summary>A copy made by Instantiate gets its own skeleton instead of sharing the original's.</summary>
-		protected virtual void Awake()
-		{
-			if (skeleton == null || (skeleton._owner != null && !ReferenceEquals(skeleton._owner, this))) skeleton = new Skeleton();
-			skeleton._owner = this;
-		}
+		[NonSerialized] public Skeleton skeleton = new Skeleton();
 	}
 
 	public class SkeletonAnimation : SkeletonRenderer
 	{
-		public AnimationState state = new AnimationState();
+		[NonSerialized] public AnimationState state = new AnimationState();
 
 		public AnimationState AnimationState { get { return state; } }
-
-		protected override void Awake()
-		{
-			base.Awake();
-			if (state == null || (state._owner != null && !ReferenceEquals(state._owner, this))) state = new AnimationState();
-			state._owner = this;
-		}
 
 		void Update()
 		{

@@ -39,7 +39,6 @@ namespace UnityEngine
 	{
 		public static float time { get { return (float)Engine._time; } }
 		public static float deltaTime { get { return Engine._deltaTime; } }
-		public static float unscaledDeltaTime { get { return Engine._deltaTime; } }
 		public static float realtimeSinceStartup { get { return (float)Engine._time; } }
 	}
 
@@ -53,9 +52,7 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Write("", message); }
-		public static void LogWarning(object message) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
-		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
 
 		static void Write(string level, object message)
 		{

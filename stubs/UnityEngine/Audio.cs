@@ -20,8 +20,6 @@ namespace UnityEngine
 
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
-		public float volume { get; set; } = 1f;
-		public bool mute { get; set; }
 		public bool isPlaying { get { return _startedAt >= 0 && (loop || Engine._time < _startedAt + ClipLength); } }
 
 		public void Play()

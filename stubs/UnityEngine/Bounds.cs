@@ -4,6 +4,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
+	[Serializable]
 	public struct Bounds
 	{
 		Vector3 _center;
@@ -11,8 +12,8 @@ namespace UnityEngine
 
 		public Bounds(Vector3 center, Vector3 size) { _center = center; _extents = size * 0.5f; }
 
-		public Vector3 center { get { return _center; } set { _center = value; } }
-		public Vector3 size { get { return _extents * 2f; } set { _extents = value * 0.5f; } }
+		public Vector3 center { get { return _center; } }
+		public Vector3 size { get { return _extents * 2f; } }
 		public Vector3 min { get { return _center - _extents; } }
 		public Vector3 max { get { return _center + _extents; } }
 

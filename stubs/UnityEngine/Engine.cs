@@ -40,8 +40,9 @@ namespace UnityEngine
 					Send(b, "Start");
 				}
 			}
+			// A behaviour made after the Start pass gets its Start, then its Updates, from the next frame on.
 			foreach (MonoBehaviour b in LiveBehaviours())
-				if (b._live)
+				if (b._live && b._started)
 					Send(b, "Update");
 			foreach (Coroutine c in _routines.ToArray())
 				if (!c._done && c.Ready)
@@ -54,7 +55,7 @@ namespace UnityEngine
 					Call(i.owner, i.method);
 			}
 			foreach (MonoBehaviour b in LiveBehaviours())
-				if (b._live)
+				if (b._live && b._started)
 					Send(b, "LateUpdate");
 			while (_destroyQueue.Count > 0)
 			{
@@ -230,11 +231,6 @@ namespace UnityEngine
 		internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
 		{
 			_invokes.Add(new Invocation { owner = owner, method = method, at = _time + delay });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			_invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
 		}
 
 		static void Call(MonoBehaviour b, string method)

@@ -22,15 +22,13 @@ namespace UnityEngine
 		static readonly Dictionary<Type, List<FieldInfo>> _fields = new Dictionary<Type, List<FieldInfo>>();
 
 		/// <summary>Null strings are written "", null objects as their defaults, null arrays and lists as []. Null gives "".</summary>
-		public static string ToJson(object obj) { return ToJson(obj, false); }
-
-		public static string ToJson(object obj, bool prettyPrint)
+		public static string ToJson(object obj)
 		{
 			if (obj == null)
 				return string.Empty;
 			using (MemoryStream stream = new MemoryStream())
 			{
-				JsonWriterOptions options = new JsonWriterOptions { Indented = prettyPrint, IndentSize = 4, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+				JsonWriterOptions options = new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 				using (Utf8JsonWriter writer = new Utf8JsonWriter(stream, options))
 					WriteObject(writer, obj, obj.GetType(), 0);
 				return Encoding.UTF8.GetString(stream.ToArray());
@@ -45,18 +43,11 @@ namespace UnityEngine
 		{
 			if (string.IsNullOrEmpty(json))
 				return default(T);
-			return (T)FromJson(json, typeof(T));
-		}
-
-		public static object FromJson(string json, Type type)
-		{
-			if (string.IsNullOrEmpty(json))
-				return null;
 			using (JsonDocument document = JsonDocument.Parse(json))
 			{
 				if (document.RootElement.ValueKind != JsonValueKind.Object)
 					throw new ArgumentException("JSON must represent an object type.");
-				return ReadObject(document.RootElement, New(type));
+				return (T)ReadObject(document.RootElement, New(typeof(T)));
 			}
 		}
 

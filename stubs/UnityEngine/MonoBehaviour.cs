@@ -36,12 +36,6 @@ namespace UnityEngine
 					c.Stop();
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null)
-				routine.Stop();
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in _routines.ToArray())
@@ -50,8 +44,5 @@ namespace UnityEngine
 
 		/// <summary>Calls the method of that name (any visibility, no parameters) after that much engine time.</summary>
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
-
-		/// <summary>Cancels the pending Invoke calls of that name, or all of them.</summary>
-		public void CancelInvoke(string methodName = null) { Engine.CancelInvoke(this, methodName); }
 	}
 }

@@ -68,7 +68,7 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		// ---- Instantiate: copy the tree, then copy every field (except [NonSerialized]) with references remapped
+		// ---- Instantiate: copy the tree, then copy the serialized fields with references remapped
 
 		static T Clone<T>(T original, Vector3? position, Quaternion rotation) where T : Object
 		{
@@ -132,8 +132,30 @@ namespace UnityEngine
 		{
 			for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsDefined(typeof(NonSerializedAttribute), false))
+					if (Copied(f))
 						f.SetValue(to, Remap(f.GetValue(from), map));
+		}
+
+		/// <summary>As Unity's serialization: public or [SerializeField] fields of a serializable type, not readonly or
+		/// [NonSerialized]; the copy keeps its own initial values in the others. The engine stand-in's own types copy
+		/// every field but [NonSerialized] ones (they hold what Unity keeps natively).</summary>
+		static bool Copied(FieldInfo f)
+		{
+			if (f.IsDefined(typeof(NonSerializedAttribute), false))
+				return false;
+			if (f.DeclaringType.Assembly == typeof(Object).Assembly && (f.DeclaringType.Namespace ?? "").StartsWith("UnityEngine"))
+				return true;
+			return !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType);
+		}
+
+		static bool Serializable(Type type)
+		{
+			if (type.IsArray)
+				return type.GetArrayRank() == 1 && Serializable(type.GetElementType());
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+				return Serializable(type.GetGenericArguments()[0]);
+			return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type)
+				|| (type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type) && !(type.Namespace ?? "").StartsWith("System"));
 		}
 
 		/// <summary>References into the copied tree point at the copies; arrays, lists and [Serializable]
@@ -185,7 +207,6 @@ namespace UnityEngine
 		public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
 
 		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
 	}

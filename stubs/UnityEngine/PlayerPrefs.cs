@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.PlayerPrefs (saved key-value settings): a real store kept in memory, loaded on first use
 // from <Application.persistentDataPath>/PlayerPrefs.json and written back there on Save() and on every change.
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -10,19 +9,13 @@ namespace UnityEngine
 {
 	public static class PlayerPrefs
 	{
-		/// <summary>int, float or string per key; a key holds one kind at a time.</summary>
+		/// <summary>int or string per key; a key holds one kind at a time.</summary>
 		static Dictionary<string, object> _values;
 
 		public static int GetInt(string key, int defaultValue = 0)
 		{
 			object value;
 			return Values.TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			object value;
-			return Values.TryGetValue(key, out value) && value is float ? (float)value : defaultValue;
 		}
 
 		public static string GetString(string key, string defaultValue = "")
@@ -32,16 +25,9 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? string.Empty); }
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-		public static void DeleteKey(string key)
-		{
-			if (Values.Remove(key))
-				Save();
-		}
 
 		public static void DeleteAll()
 		{
@@ -49,18 +35,12 @@ namespace UnityEngine
 			Save();
 		}
 
-		/// <summary>
-		/// Writes every key to the file: ints as JSON integers, floats always with a decimal point or exponent
-		/// (so they read back as floats), strings as strings.
-		/// </summary>
+		/// <summary>Writes every key to the file: ints as JSON numbers, strings as strings.</summary>
 		public static void Save()
 		{
 			if (_values == null)
 				return;
-			string path = FilePath;
-			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			string temp = path + ".tmp";
-			using (FileStream stream = File.Create(temp))
+			using (FileStream stream = File.Create(FilePath))
 			using (Utf8JsonWriter writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
 			{
 				writer.WriteStartObject();
@@ -69,17 +49,11 @@ namespace UnityEngine
 					writer.WritePropertyName(pair.Key);
 					if (pair.Value is string)
 						writer.WriteStringValue((string)pair.Value);
-					else if (pair.Value is int)
-						writer.WriteNumberValue((int)pair.Value);
 					else
-					{
-						string text = ((float)pair.Value).ToString("R", CultureInfo.InvariantCulture);
-						writer.WriteRawValue(IsFloatText(text) ? text : text + ".0");
-					}
+						writer.WriteNumberValue((int)pair.Value);
 				}
 				writer.WriteEndObject();
 			}
-			File.Move(temp, path, true);
 		}
 
 		/// <summary>Drops the memory; the next use reloads the file (Engine.Reset calls it).</summary>
@@ -99,11 +73,6 @@ namespace UnityEngine
 			get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); }
 		}
 
-		static bool IsFloatText(string text)
-		{
-			return text.IndexOfAny(new char[] { '.', 'e', 'E' }) >= 0;
-		}
-
 		static Dictionary<string, object> Values
 		{
 			get
@@ -121,8 +90,6 @@ namespace UnityEngine
 								JsonElement value = property.Value;
 								if (value.ValueKind == JsonValueKind.String)
 									values[property.Name] = value.GetString();
-								else if (IsFloatText(value.GetRawText()))
-									values[property.Name] = value.GetSingle();
 								else
 									values[property.Name] = value.GetInt32();
 							}

@@ -58,7 +58,6 @@ namespace UnityEngine
 
 		/// <summary>1 or more once the state has finished.</summary>
 		public float normalizedTime { get; private set; }
-		public float length { get { return Length; } }
 		public bool IsName(string name) { return name == _name; }
 	}
 
@@ -71,7 +70,6 @@ namespace UnityEngine
 		public bool enableEmission { get; set; } = true;
 		public bool isPlaying { get { return Engine._time < _stopAt; } }
 		public void Play() { _stopAt = Engine._time + Duration; }
-		public void Stop() { _stopAt = -1; }
 
 		/// <summary>Fast-forwards to time t and pauses, as Unity does: not playing afterwards.</summary>
 		public void Simulate(float t, bool withChildren = true, bool restart = true) { _stopAt = -1; }

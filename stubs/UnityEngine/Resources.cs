@@ -4,7 +4,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 
@@ -21,9 +20,8 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
 
-		/// <summary>GameObject (or a component of it): a placeholder prefab named after the last path segment,
-		/// carrying the project's MonoBehaviour of that name if there is one. TextAsset: the file
-		/// Resources/&lt;path&gt;.txt|.json|.bytes beside the program, else null. Other assets: blank, of that name.</summary>
+		/// <summary>GameObject: a placeholder prefab named after the last path segment, carrying the project's
+		/// MonoBehaviour of that name if there is one. Other assets (Sprite, AudioClip): blank, of that name.</summary>
 		public static T Load<T>(string path) where T : Object
 		{
 			string key = typeof(T).FullName + ":" + path;
@@ -44,21 +42,8 @@ namespace UnityEngine
 		static Object Create(Type type, string path)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
-			if (type == typeof(TextAsset))
-			{
-				foreach (string extension in new[] { ".txt", ".json", ".bytes" })
-				{
-					string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + extension);
-					if (File.Exists(file))
-						return new TextAsset(File.ReadAllText(file)) { name = name };
-				}
-				return null;
-			}
-			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
-			{
-				GameObject prefab = Placeholders.Prefab(name);
-				return type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
-			}
+			if (type == typeof(GameObject))
+				return Placeholders.Prefab(name);
 			Object blank = (Object)Activator.CreateInstance(type, true);
 			blank.name = name;
 			return blank;

@@ -48,10 +48,10 @@ namespace UnityEngine.UI
 
 	public class Text : MaskableGraphic
 	{
+		const float FontSize = 14f;
 		string _text = "";
 
 		public virtual string text { get { return _text; } set { _text = value ?? ""; } }
-		public int fontSize { get; set; } = 14;
 
 		/// <summary>Half the font size per character, a full one for wide (CJK) characters.</summary>
 		public virtual float preferredWidth
@@ -60,7 +60,7 @@ namespace UnityEngine.UI
 			{
 				float width = 0f;
 				foreach (char c in _text)
-					width += c >= '\u2E80' ? fontSize : fontSize * 0.5f;
+					width += c >= '\u2E80' ? FontSize : FontSize * 0.5f;
 				return width;
 			}
 		}
