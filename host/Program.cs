@@ -72,6 +72,12 @@ namespace DorteRia.Host
 					case "type": Type(words[1], string.Join(" ", words.Skip(2))); break;
 					case "ui": PrintUI(); break;
 					case "prefs": PrintPrefs(); break;
+					case "cleared": Board().OnLevelCleared(int.Parse(words[1])); break;
+					case "outofmoves": Board().OnOutOfMoves(); break;
+					case "nomoves": Board().OnNoPossibleMove(); break;
+					case "quitlevel": Board().OnQuit(); break;
+					case "pause": Engine.ApplicationPause(true); break;
+					case "resume": Engine.ApplicationPause(false); break;
 					default: Console.WriteLine("unknown command " + words[0]); break;
 				}
 			}
@@ -79,6 +85,15 @@ namespace DorteRia.Host
 			{
 				Console.WriteLine("failed: " + e.Message);
 			}
+		}
+
+		/// <summary>The in-game scene, to which the commands standing for the match-3 board report.</summary>
+		private static IngameScene Board()
+		{
+			IngameScene scene = SingletonForGameObject<IngameScene>.Instance;
+			if (!scene.gameObject.activeInHierarchy)
+				throw new InvalidOperationException("no level is being played");
+			return scene;
 		}
 
 		/// <summary>Opens a popup through the game's PopupManager and calls its Set.</summary>

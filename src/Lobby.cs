@@ -96,11 +96,13 @@ namespace DorteRia
 		#region Level start
 
 		/// <summary>
-		/// boosterFlag_: bit i set = booster slot i chosen.
+		/// boosterFlag_: bit i set = booster slot i chosen. Past the last level (gid max_level + 1)
+		/// the last level is played again, the target PopupGamePlay shows as "Max Level".
 		/// </summary>
 		public void GameStart(int boosterFlag_)
 		{
-			StartLevel(GetBasicUserData().gid, boosterFlag_);
+			int maxLevel = SingletonForGameObject<DataManager>.Instance.GetSpecData().optionSpecData.max_level;
+			StartLevel(Mathf.Min(GetBasicUserData().gid, maxLevel), boosterFlag_);
 		}
 
 		public void GameStart2(int level_)

@@ -118,6 +118,7 @@ namespace DorteRia
             
 
             _slateAni = SingletonForGameObject<CharacterFactory>.Instance.GetCharacter("POPUP_SLATE");
+            _slateAni.SetActive(true);
 
             _slateAni.transform.SetParent(goSlateContainer.transform);
             _slateAni.transform.localPosition = Utils.v3Zero;

@@ -60,6 +60,7 @@ namespace DorteRia
         
         public void Start()
         {
+            destroyAfterUse = true;
             // Home positions are captured before SetCharacters pushes the containers 600 units
             // down, so later code can restore them.
             _actressHomePos = actressContainer.transform.localPosition;
@@ -288,7 +289,6 @@ namespace DorteRia
             }
             else
             {
-                _onClose();
                 Hide();
             }
         }

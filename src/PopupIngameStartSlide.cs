@@ -34,6 +34,7 @@ namespace DorteRia
         
         public void Start()
         {
+            destroyAfterUse = true;
             foreach (var collectData in SingletonForGameObject<GameState>.Instance.collectTargets)
             {
                 // One ClearCondition is built per target, so the container grows with the target

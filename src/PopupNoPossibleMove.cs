@@ -18,6 +18,7 @@ public class PopupNoPossibleMove : DorteRia.AbstractPopup
     
     public void Start()
     {
+        destroyAfterUse = true;
         StartCoroutine(ProcessSlide());
     }
 

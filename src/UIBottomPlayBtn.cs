@@ -6,7 +6,7 @@ namespace DorteRia
 {
 	/// <summary>
 	/// The lobby's play button showing the next level; a tap opens PopupGamePlay, or the life shop
-	/// when no life is left or no level is.
+	/// when no life is left.
 	/// </summary>
 	public class UIBottomPlayBtn : MonoBehaviour
 	{
@@ -29,7 +29,7 @@ namespace DorteRia
 
 			LifeManager lifeManager = SingletonForGameObject<LifeManager>.Instance;
 			bool hasLife = lifeManager.isUnlimitedMode || lifeManager.currentLife > 0;
-			if (SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.CheckPlayable() && hasLife)
+			if (hasLife)
 			{
 				PopupSingletonForGameObject<PopupManager, AbstractPopup>.Instance.Show<PopupGamePlay>(E_Resource.PopupGamePlay);
 			}

@@ -45,6 +45,9 @@ namespace DorteRia.Tests
 		/// <summary>The lines the game printed since the last Fresh().</summary>
 		public static string Log { get { lock (_log) return _log.ToString(); } }
 
+		/// <summary>The lines printed after the log read as before.</summary>
+		public static string Since(string before) { return Log.Substring(before.Length); }
+
 		/// <summary>An empty scene, no saved data, and the game's plain singletons and static settings as at launch.</summary>
 		public static void Fresh()
 		{

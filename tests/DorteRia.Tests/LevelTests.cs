@@ -11,6 +11,7 @@ namespace DorteRia.Tests
 	{
 		static LifeManager Life { get { return SingletonForGameObject<LifeManager>.Instance; } }
 		static GameState State { get { return SingletonForGameObject<GameState>.Instance; } }
+		static IngameScene Scene { get { return SingletonForGameObject<IngameScene>.Instance; } }
 		static ItemUserData Items { get { return Game.User.itemUserData; } }
 		static int Count(int idx) { return Items.GetItemUserDatatSpecByIDX(idx).item_cnt; }
 		static int Now { get { return (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds; } }
@@ -27,6 +28,20 @@ namespace DorteRia.Tests
 			Game.Click("btnPlay");
 			Game.Run(0.5f);
 			Assert.NotNull(Shown<PopupGamePlay>());
+		}
+
+		/// <summary>Plays the next level from the lobby and waits until its start slide has passed.</summary>
+		static void PlayLevel()
+		{
+			string before = Game.Log;
+			OpenPlayPopup();
+			Game.Click("buttonPlay");
+			Assert.True(Game.RunUntil(() => Game.Since(before).Contains("[IngameScene]")), Game.Log);
+		}
+
+		static bool BackInLobby(string before)
+		{
+			return Game.RunUntil(() => Game.Since(before).Contains("[Lobby] start"));
 		}
 
 		// Job 9
@@ -50,7 +65,7 @@ namespace DorteRia.Tests
 		}
 
 		[Fact]
-		public void PlayPopupCancelOrNoLifeOrNoLevelStartsNothing()
+		public void PlayPopupCancelOrNoLifeStartsNothingAndPastTheLastLevelTheLastIsPlayed()
 		{
 			Game.Boot();
 			int lives = Life.currentLife;
@@ -70,11 +85,11 @@ namespace DorteRia.Tests
 			Game.Boot();
 			int max = SingletonForGameObject<DataManager>.Instance.GetSpecData().optionSpecData.max_level;
 			Game.User.basicUserData.SetGIDForDebugger(max + 1);
-			Assert.False(Game.User.basicUserData.CheckPlayable());
-			Game.Click("btnPlay");
-			Game.Run(0.5f);
-			Assert.NotNull(Shown<PopupLifeShop>());
-			Assert.Null(Shown<PopupGamePlay>());
+			OpenPlayPopup();
+			Assert.Equal("Max Level", Shown<PopupGamePlay>().txtTitle.text);
+			Game.Click("buttonPlay");
+			Assert.True(Game.RunUntil(() => Game.Log.Contains("[IngameScene]")), Game.Log);
+			Assert.Equal(max, State.CurrentLevel);
 		}
 
 		[Fact]
@@ -157,36 +172,34 @@ namespace DorteRia.Tests
 
 		// Job 11
 		[Fact]
-		public void QuitPopupQuitRequestsQuitAndReportsSpentLife()
+		public void QuitOnTheBoardQuitsToTheLobbyWithTheLifeSpentAndCloseGoesOn()
 		{
 			Game.Boot();
-			SingletonForGameObject<Lobby>.Instance.GameStart2(1);
 			int lives = Life.currentLife;
-			bool closed = false;
-			Game.Show<PopupGameQuit>(E_Resource.PopupGameQuit).Set(() => closed = true);
-			Game.Run(0.5f);
-			Game.Click("btnQuit");
-			Game.Run(1f);
-			Assert.True(State.isQuitRequested);
-			Assert.True(closed);
-			Assert.Contains("Player Did Quit", Game.Log);
-			Assert.Equal(lives, Life.currentLife);    // the life went when the level started
-		}
-
-		[Fact]
-		public void QuitPopupCloseKeepsPlayingAndLastLifeQuitReportsNoMoreLives()
-		{
-			Game.Boot();
-			SingletonForGameObject<Lobby>.Instance.GameStart2(1);
-			bool closed = false;
-			Game.Show<PopupGameQuit>(E_Resource.PopupGameQuit).Set(() => closed = true);
+			PlayLevel();
+			string before = Game.Log;
+			Scene.OnQuit();
 			Game.Run(0.5f);
 			Game.Click("btnClose");
 			Game.Run(1f);
-			Assert.True(closed);
 			Assert.False(State.isQuitRequested);
-			Assert.DoesNotContain("Player Did Quit", Game.Log);
+			Assert.Contains("[IngameScene] level 1", Game.Since(before));
+			Assert.True(Scene.gameObject.activeInHierarchy);
 
+			Scene.OnQuit();
+			Game.Run(0.5f);
+			Game.Click("btnQuit");
+			Assert.True(BackInLobby(before), Game.Log);
+			Assert.Contains("Player Did Quit", Game.Log);
+			Assert.Equal(lives - 1, Life.currentLife);    // the life went when the level started
+			Assert.False(Scene.gameObject.activeInHierarchy);
+		}
+
+		[Fact]
+		public void LastLifeQuitReportsNoMoreLives()
+		{
+			Game.Boot();
+			SingletonForGameObject<Lobby>.Instance.GameStart2(1);
 			Life.currentLife = 0;
 			Game.Show<PopupGameQuit>(E_Resource.PopupGameQuit).Set(null);
 			Game.Run(0.5f);
@@ -194,31 +207,78 @@ namespace DorteRia.Tests
 			Assert.Contains("LIFE_NO_MORE_LIVES", Game.Log);
 		}
 
-		// Job 12
+		// Jobs 12 and 16
 		[Fact]
-		public void LevelCompleteSlideThenRewardRaisesCoinBarByRewardCoin()
+		public void ClearedLevelPlaysCompleteSlideAndRewardThenLobbyAndServerHaveNewCoinsAndLevel()
 		{
 			Game.Boot();
-			SingletonForGameObject<Lobby>.Instance.GameStart2(1);
-			Assert.True(Game.RunUntil(() => Game.Log.Contains("[IngameScene]")), Game.Log);
+			PlayLevel();
 			Assert.Equal(300, State.CurrentRewardCoin);
 			int coin = Game.User.basicUserData.coin;
-			PopupLevelReward reward = null;
-			bool rewarded = false;
-			PopupLevelCompleteSlide slide = Game.Show<PopupLevelCompleteSlide>(E_Resource.PopupLevelCompleteSlide);
-			slide.Set(() =>
-			{
-				reward = Game.Show<PopupLevelReward>(E_Resource.PopupLevelReward);
-				reward.Set(() => rewarded = true);
-			});
+			string before = Game.Log;
+			Scene.OnLevelCleared(7);
 			Game.Run(0.1f);
-			Assert.Equal("300", slide.tfCoin.text);
-			Assert.True(Game.RunUntil(() => reward != null, 10f));
+			Assert.Equal("300", Shown<PopupLevelCompleteSlide>().tfCoin.text);
+			Assert.True(Game.RunUntil(() => Shown<PopupLevelReward>() != null, 10f));
+			PopupLevelReward reward = Shown<PopupLevelReward>();
 			Game.Run(0.1f);
 			Assert.Equal("300", reward.tfCoinAmount.text);
 			Assert.Equal(coin.ToString(), reward.uiTopCoinBar.tfValue.text);
-			Assert.True(Game.RunUntil(() => rewarded, 15f));
+			Assert.True(BackInLobby(before), Game.Log);
 			Assert.Equal((coin + 300).ToString(), reward.uiTopCoinBar.tfValue.text);
+
+			Assert.Equal(coin + 300, Game.User.basicUserData.coin);
+			Assert.Equal(2, Game.User.basicUserData.gid);
+			Assert.Equal((coin + 300).ToString(), Game.Find<Text>("LobbyUIManager/uiTopCoinBar/tfValue").text);
+			Assert.Equal("Scene #2", Game.Find<Text>("uiBottomPlayBtn/tfLevel").text);
+			Assert.Contains("LEVEL_CLEARED value=1 {LEVEL_NUMBER=1", Game.Log);
+			Assert.Contains("IS_CLEARED=YES", Game.Log);
+			Assert.True(Game.RunUntil(() => Game.Log.Contains("/game/end 200")), Game.Log);
+			UserGetRes server = ShopTests.ServerUser();
+			Assert.Equal(2, server.user.level);
+			Assert.Equal(coin + 300, server.user.coin);
+
+			// The next level gets its start slide again.
+			PlayLevel();
+			Assert.Equal(2, State.CurrentLevel);
+		}
+
+		[Fact]
+		public void OutOfMovesBoughtMovesGoOnOnceAndGivingUpRetriesWithBoostersOrReturnsToLobby()
+		{
+			Game.Boot();
+			Game.User.basicUserData.SetGIDForDebugger(15);    // level 15 allows boosters 0 and 1
+			Game.User.basicUserData.UpdateJewel(100);
+			Items.OnGetItem(21, 1);
+			int lives = Life.currentLife;
+			PlayLevel();
+			string before = Game.Log;
+			Scene.OnOutOfMoves();
+			Game.Run(1.5f);
+			Game.Click("btnAddMoves");
+			Game.Run(1.5f);
+			Assert.Equal(5, State.CurrentMove);
+			Assert.Single(Game.Since(before).Split('\n'), l => l.Contains("[IngameScene] level 15: 5 moves"));
+
+			Scene.OnOutOfMoves();
+			Game.Run(1.5f);
+			Game.Click("PopupIngameOutOfMoves(Clone)/btnClose");
+			Game.Run(1.5f);
+			Game.Click("GameRetryBoard(Clone)/goBoosterIcon0/btnItem");
+			Game.Click("GameRetryBoard(Clone)/buttonPlay");
+			Assert.True(Game.RunUntil(() => Game.Since(before).Contains("[IngameScene] level 15: 29 moves")), Game.Log);
+			Assert.Contains("[Lobby] level 15 start, boosters 1", Game.Log);
+			Assert.Equal(lives - 2, Life.currentLife);
+			Assert.Equal(0, Count(21));
+
+			before = Game.Log;
+			Scene.OnOutOfMoves();
+			Game.Run(1.5f);
+			Game.Click("PopupIngameOutOfMoves(Clone)/btnClose");
+			Game.Run(1.5f);
+			Game.Click("GameRetryBoard(Clone)/buttonCancel");
+			Assert.True(BackInLobby(before), Game.Log);
+			Assert.DoesNotContain("[Lobby] level", Game.Since(before));
 		}
 
 		// Job 13

@@ -11,8 +11,6 @@ namespace DorteRia.Tests
 	{
 		static EpisodeTrailerUserData Episode(int id) { return Game.User.trailerUserData.GetEpisodeTrailer(id); }
 
-		static string Since(string before) { return Game.Log.Substring(before.Length); }
-
 		/// <summary>Boots, claims the daily reward and waits until the start dialogue takes taps.</summary>
 		static void BootToStartDialogue()
 		{
@@ -79,7 +77,7 @@ namespace DorteRia.Tests
 			Assert.Equal(coins - 60, Game.User.basicUserData.coin);
 			Assert.Equal(2, Episode(1).GetFurnitureType(1));
 			Assert.Contains("\"furniture_id\":1,", PlayerPrefsManager.GetString("tud"));
-			Assert.True(Game.RunUntil(() => Since(before).Contains("/furniture/batch 200")), Game.Log);
+			Assert.True(Game.RunUntil(() => Game.Since(before).Contains("/furniture/batch 200")), Game.Log);
 			SkipDialogue();
 
 			before = Game.Log;
@@ -87,7 +85,7 @@ namespace DorteRia.Tests
 			Game.Click("btnConfirm");
 			Assert.Equal(3, Episode(1).GetFurnitureType(1));
 			Assert.Equal(coins - 60, Game.User.basicUserData.coin);
-			Assert.Contains("[AppEvent] META_CHANGE_FURNITURE 1 TRAILER_STAGE_NUMBER=1 TRAILER_FURNITURE_ID=1 TRAILER_FRUNITURE_ORDER=3", Since(before));
+			Assert.Contains("[AppEvent] META_CHANGE_FURNITURE 1 TRAILER_STAGE_NUMBER=1 TRAILER_FURNITURE_ID=1 TRAILER_FRUNITURE_ORDER=3", Game.Since(before));
 			Game.Run(0.6f);
 
 			Pick("SelectIcon_2", 1);
@@ -127,7 +125,7 @@ namespace DorteRia.Tests
 
 			string before = Game.Log;
 			Game.Click("MovieSelectItem_2/btnWatch");
-			Assert.True(Game.RunUntil(() => Since(before).Contains("[Lobby] start")), Game.Log);
+			Assert.True(Game.RunUntil(() => Game.Since(before).Contains("[Lobby] start")), Game.Log);
 			Assert.Equal(2, UserData.FOCUSED_EPISODE);
 			Trailer trailer = SingletonForGameObject<TrailerManager>.Instance.currentTrailer;
 			Assert.NotNull(trailer.transform.Find("Furniture_2_1"));
@@ -197,9 +195,9 @@ namespace DorteRia.Tests
 			Assert.Equal(0, Episode(1).GetFurnitureType(5));
 			Assert.Equal(tud, PlayerPrefsManager.GetString("tud"));
 			Assert.Null(Game.Find<Button>("Furniture_1_5"));
-			Assert.DoesNotContain("furniture/batch", Since(before));
-			Assert.DoesNotContain("META_BUY_FURNITURE", Since(before));
-			Assert.Contains("[Lobby] furniture 5 costs 100 coins, 0 owned", Since(before));
+			Assert.DoesNotContain("furniture/batch", Game.Since(before));
+			Assert.DoesNotContain("META_BUY_FURNITURE", Game.Since(before));
+			Assert.Contains("[Lobby] furniture 5 costs 100 coins, 0 owned", Game.Since(before));
 		}
 	}
 }

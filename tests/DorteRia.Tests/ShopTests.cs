@@ -29,7 +29,7 @@ namespace DorteRia.Tests
 			Assert.True(Game.RunUntil(() => Shown<PopupDailyReward>() == null));
 		}
 
-		static UserGetRes ServerUser()
+		internal static UserGetRes ServerUser()
 		{
 			bool done = false;
 			Singleton<NetworkManager>.Instance.UserGet(() => done = true);

@@ -43,6 +43,7 @@ namespace DorteRia.PlayOn.RunAway.Ingame
 
 		private void Start()
 		{
+			destroyAfterUse = true;
 			messageContainer.SetActive(true);
 			coinContainer.SetActive(false);
 			// The figure shown is the per-clear reward from spec data, not a value passed in, so

@@ -50,6 +50,7 @@ namespace DorteRia.PlayOn.RunAway.Ingame
 
 		public void Start()
 		{
+			destroyAfterUse = true;
 			tfCoinAmount.text = SingletonForGameObject<GameState>.Instance.CurrentRewardCoin.ToString();
 			SetTopUI();
 			SetCharacters();
