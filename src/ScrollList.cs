@@ -8,7 +8,7 @@ namespace DorteRia
 	/// <summary>
 	/// The roadmap's posters: one MovieSelectItem per episode up to max_episode + 1 (the last one
 	/// coming soon), in a row under Roadmap's list container with the centre one enlarged. Only
-	/// the centre poster's watch button is offered.
+	/// the centre poster's watch button is offered; SwipeHandler moves the centre along the row.
 	/// </summary>
 	public class ScrollList : MonoBehaviour
 	{
@@ -72,6 +72,23 @@ namespace DorteRia
 			StartCoroutine(ClearEffectStep());
 		}
 
+		/// <summary>
+		/// The poster step_ places to the right (negative: left) becomes the centre and offers its
+		/// watch button instead of the old centre; past either end nothing moves.
+		/// </summary>
+		public void MoveCenter(int step_)
+		{
+			int centerItemIndex = _centerItemIndex + step_;
+			if (centerItemIndex < 0 || centerItemIndex >= _itemList.Count)
+			{
+				return;
+			}
+			HideCurrentButton();
+			_centerItemIndex = centerItemIndex;
+			MoveToCenter();
+			ShowCurrentButton();
+		}
+
 		public void ShowCurrentButton()
 		{
 			_itemList[_centerItemIndex].SetButtonVisible(true);
@@ -101,14 +118,22 @@ namespace DorteRia
 			{
 				yield return YieldInstructionCache.WaitForSeconds(OPEN_EFFECT_SECONDS);
 				_centerItemIndex = nextIndex;
-				for (int i = 0; i < _itemList.Count; ++i)
-				{
-					_itemList[i].transform.DOLocalMoveX(GetItemPosition(i).x, MOVE_SECONDS);
-					_itemList[i].SetScale(i == _centerItemIndex ? 1f : 0f);
-				}
+				MoveToCenter();
 				yield return YieldInstructionCache.WaitForSeconds(MOVE_SECONDS);
 			}
 			SingletonForGameObject<Roadmap>.Instance.OnInputReady();
+		}
+
+		/// <summary>
+		/// Slides the posters so the centre one sits in the middle, enlarged.
+		/// </summary>
+		private void MoveToCenter()
+		{
+			for (int i = 0; i < _itemList.Count; ++i)
+			{
+				_itemList[i].transform.DOLocalMoveX(GetItemPosition(i).x, MOVE_SECONDS);
+				_itemList[i].SetScale(i == _centerItemIndex ? 1f : 0f);
+			}
 		}
 
 		/// <summary>

@@ -5,6 +5,7 @@ namespace UnityEngine
 {
 	public static class Mathf
 	{
+		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Clamp01(float value) { return value < 0f ? 0f : value > 1f ? 1f : value; }
 

@@ -11,7 +11,7 @@ namespace DorteRia.Tests
 	{
 		static EpisodeTrailerUserData Episode(int id) { return Game.User.trailerUserData.GetEpisodeTrailer(id); }
 
-		static string Since(string before) { return Game.Log.Substring(before.Length); }
+		internal static string Since(string before) { return Game.Log.Substring(before.Length); }
 
 		/// <summary>Boots, claims the daily reward and waits until the start dialogue takes taps.</summary>
 		static void BootToStartDialogue()
@@ -98,8 +98,8 @@ namespace DorteRia.Tests
 			Assert.Equal(coins - 60, Game.User.basicUserData.coin);
 		}
 
-		[Fact]
-		public void LastFurnitureFinishesEpisodeToRoadmapAndWatchReturnsToLobby()
+		/// <summary>Buys episode 1's ten furniture and continues from its complete popup to the roadmap.</summary>
+		internal static Roadmap FinishEpisodeOneToRoadmap()
 		{
 			BootToLobby();
 			Game.User.basicUserData.UpdateForDebugger(2000);
@@ -121,7 +121,13 @@ namespace DorteRia.Tests
 			Assert.Equal(2, Game.User.basicUserData.episodeID);
 			Assert.Contains("FB app event EPISODE_COMPLETED", Game.Log);
 			Assert.True(Game.RunUntil(() => Game.Find<Roadmap>("Roadmap") != null || Object.FindObjectsOfType<Roadmap>().Any(r => r.isActiveAndEnabled)), Game.Log);
-			Roadmap roadmap = Object.FindObjectsOfType<Roadmap>().First(r => r.isActiveAndEnabled);
+			return Object.FindObjectsOfType<Roadmap>().First(r => r.isActiveAndEnabled);
+		}
+
+		[Fact]
+		public void LastFurnitureFinishesEpisodeToRoadmapAndWatchReturnsToLobby()
+		{
+			Roadmap roadmap = FinishEpisodeOneToRoadmap();
 			Assert.True(Game.RunUntil(() => Game.Find<Button>("MovieSelectItem_2/btnWatch") != null && Game.Find<Button>("MovieSelectItem_2/btnWatch").interactable), Game.Log);
 			Assert.True(roadmap.fromClear);
 
