@@ -11,6 +11,7 @@ using System.Reflection;
 using System.Threading;
 using DorteRia;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace DorteRia.Host
@@ -70,6 +71,7 @@ namespace DorteRia.Host
 					case "show": Show(words[1], words.Skip(2).ToArray()); break;
 					case "click": Click(words[1]); break;
 					case "type": Type(words[1], string.Join(" ", words.Skip(2))); break;
+					case "swipe": Swipe(words[1]); break;
 					case "ui": PrintUI(); break;
 					case "prefs": PrintPrefs(); break;
 					case "cleared": Board().OnLevelCleared(int.Parse(words[1])); break;
@@ -156,6 +158,27 @@ namespace DorteRia.Host
 			}
 			field.text = text;
 			field.onEndEdit.Invoke(text);
+		}
+
+		/// <summary>Drags 300 px left or right across the active roadmap list, as a finger would.</summary>
+		private static void Swipe(string direction)
+		{
+			if (direction != "left" && direction != "right")
+			{
+				Console.WriteLine("swipe left or right");
+				return;
+			}
+			SwipeHandler handler = UnityEngine.Object.FindObjectsOfType<SwipeHandler>().LastOrDefault(h => h.isActiveAndEnabled);
+			if (handler == null)
+			{
+				Console.WriteLine("no active swipe object");
+				return;
+			}
+			var pointer = new PointerEventData(null) { pressPosition = new Vector2(360f, 640f), position = new Vector2(360f, 640f) };
+			ExecuteEvents.Execute(handler.gameObject, pointer, ExecuteEvents.beginDragHandler);
+			pointer.position = new Vector2(direction == "right" ? 660f : 60f, 640f);
+			ExecuteEvents.Execute(handler.gameObject, pointer, ExecuteEvents.dragHandler);
+			ExecuteEvents.Execute(handler.gameObject, pointer, ExecuteEvents.endDragHandler);
 		}
 
 		private static T Find<T>(string nameOrPath) where T : Component
