@@ -19,6 +19,7 @@ namespace DorteRia
 
 		private bool _hasInit = false;
 		private bool _isStartScriptWaiting = false;
+		private bool _hasAskedName = false;
 		private int _selectType;
 
 		public void StartScene(BaseSceneParam param_)
@@ -75,11 +76,19 @@ namespace DorteRia
 		}
 
 		/// <summary>
-		/// An episode whose last furniture was bought before the game closed is finished now;
-		/// otherwise the start dialogue plays when its start was not passed.
+		/// A player without a name is asked for one first, once a start. An episode whose last
+		/// furniture was bought before the game closed is finished now; otherwise the start
+		/// dialogue plays when its start was not passed.
 		/// </summary>
 		private void OnLobbyReady()
 		{
+			if (GetBasicUserData().hasSetName == false && _hasAskedName == false)
+			{
+				_hasAskedName = true;
+				AskUserName();
+				return;
+			}
+
 			int episode = UserData.FOCUSED_EPISODE;
 			if (episode == GetBasicUserData().episodeID && IsEpisodeComplete(episode))
 			{
@@ -91,6 +100,23 @@ namespace DorteRia
 				_isStartScriptWaiting = false;
 				SingletonForGameObject<ScriptManager>.Instance.PlayScript(episode, ScriptManager.SCRIPT_START, null);
 			}
+		}
+
+		/// <summary>
+		/// BoardUserName saves a new name or closes without one; the lobby's start goes on after.
+		/// </summary>
+		private void AskUserName()
+		{
+			GameObject board = Instantiate(SingletonForGameObject<ResourceManager>.Instance.Get(E_Resource.BoardUserName));
+			board.transform.SetParent(SingletonForGameObject<LobbyUIManager>.Instance.transform, false);
+			SingletonForGameObject<AppEventManager>.Instance.UserNameAsked();
+			board.GetComponent<BoardUserName>().SetAction(delegate
+			{
+				Destroy(board);
+				if (GetBasicUserData().hasSetName)
+					SingletonForGameObject<AppEventManager>.Instance.UserNameInput(GetBasicUserData().name);
+				OnLobbyReady();
+			});
 		}
 
 		#region Level start

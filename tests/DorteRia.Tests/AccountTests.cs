@@ -19,17 +19,6 @@ namespace DorteRia.Tests
 			return UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault(p => p.gameObject.activeInHierarchy);
 		}
 
-		/// <summary>Starts the game again on the same device, keeping the saved PlayerPrefs (as in SettingsTests).</summary>
-		static void Reboot()
-		{
-			string file = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
-			string saved = File.ReadAllText(file);
-			Game.Fresh();
-			File.WriteAllText(file, saved);
-			Engine.Reset();
-			new GameObject("Loader").AddComponent<Loader>();
-		}
-
 		[Fact]
 		public void FacebookConnectLinksToTheAccountsUserAndLoadsItsProgress()
 		{
@@ -119,7 +108,7 @@ namespace DorteRia.Tests
 			Assert.Contains("FB app event INGAME_ITEM_EARNED value=3 {ITEM_ID=11", log);
 			Assert.True(Game.RunUntil(() => Game.Log.Contains("/update 200")), Game.Log);
 
-			Reboot();
+			Game.Reboot();
 			Assert.True(Game.RunUntil(() => Game.Log.Contains("[Lobby] start")), Game.Log);
 			Game.Run(3f);
 			log = Game.Log;

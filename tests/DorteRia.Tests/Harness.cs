@@ -81,6 +81,17 @@ namespace DorteRia.Tests
 			Assert.True(RunUntil(() => Log.Contains("[Lobby] start")), "the game did not reach the lobby:\n" + Log);
 		}
 
+		/// <summary>Starts the game again on the same device, keeping the saved PlayerPrefs.</summary>
+		public static void Reboot()
+		{
+			string file = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+			string saved = File.ReadAllText(file);
+			Fresh();
+			File.WriteAllText(file, saved);
+			Engine.Reset();
+			new GameObject("Loader").AddComponent<Loader>();
+		}
+
 		/// <summary>Runs frames (real time passes too, for HTTP) until the condition holds; false on time-out.</summary>
 		public static bool RunUntil(Func<bool> condition, float timeoutSeconds = 15f)
 		{

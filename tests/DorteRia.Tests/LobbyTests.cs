@@ -11,13 +11,28 @@ namespace DorteRia.Tests
 	{
 		static EpisodeTrailerUserData Episode(int id) { return Game.User.trailerUserData.GetEpisodeTrailer(id); }
 
-		/// <summary>Boots, claims the daily reward and waits until the start dialogue takes taps.</summary>
+		/// <summary>Boots, closes the daily reward and the name board and waits until the start dialogue takes taps.</summary>
 		static void BootToStartDialogue()
 		{
 			Game.Boot();
+			CloseDailyReward();
+			Assert.True(NameAsked(), Game.Log);
+			Game.Click("BoardUserName(Clone)/btnClose");
+			Assert.True(Game.RunUntil(() => Game.Find<Text>("tfScript") != null && Game.Find<Text>("tfScript").text.Length > 0), Game.Log);
+		}
+
+		static void CloseDailyReward()
+		{
 			Game.Run(0.2f);
 			Game.Click("btnClose");
-			Assert.True(Game.RunUntil(() => Game.Find<Text>("tfScript") != null && Game.Find<Text>("tfScript").text.Length > 0), Game.Log);
+		}
+
+		/// <summary>Waits for the name board and a frame more, for it to take taps.</summary>
+		static bool NameAsked()
+		{
+			bool asked = Game.RunUntil(() => Game.Find<InputField>("tfNameInput") != null, 5f);
+			Game.Run(0.1f);
+			return asked;
 		}
 
 		/// <summary>The lobby with the start dialogue skipped.</summary>
@@ -40,6 +55,36 @@ namespace DorteRia.Tests
 			Game.Click(furniture);
 			Game.Run(0.6f);
 			Game.Click("buttonList" + (style - 1));
+		}
+
+		[Fact]
+		public void NewPlayerIsAskedTheirNameBeforeTheStartDialogueUntilOneIsSaved()
+		{
+			Game.Boot();
+			CloseDailyReward();
+			Assert.True(NameAsked(), Game.Log);
+			Assert.Contains("[AppEvent] USER_NAME_ASKED", Game.Log);
+			Assert.DoesNotContain("[ScriptManager]", Game.Log);
+			Game.Click("btnSave");    // nothing typed: the default name stays
+			Assert.True(Game.RunUntil(() => Game.Log.Contains("[ScriptManager]")), Game.Log);
+			Assert.DoesNotContain("USER_NAME_INPUT", Game.Log);
+			Assert.False(Game.User.basicUserData.hasSetName);
+
+			Game.Reboot();
+			Assert.True(Game.RunUntil(() => Game.Log.Contains("[Lobby] start")), Game.Log);
+			CloseDailyReward();
+			Assert.True(NameAsked(), Game.Log);
+			Game.Find<InputField>("tfNameInput").text = "Alice";
+			Game.Click("btnSave");
+			Assert.Contains("[AppEvent] USER_NAME_INPUT 1 PLAYER_UID=" + AppEventUtil.deviceID + " USER_NAME=Alice", Game.Log);
+			Assert.True(Game.RunUntil(() => Game.Find<Text>("uiBoardScript/tfName") != null && Game.Find<Text>("uiBoardScript/tfName").text.Contains("Alice")), Game.Log);
+			Assert.True(Game.RunUntil(() => Game.Log.Contains("/nickname 200")), Game.Log);
+
+			Game.Reboot();
+			Assert.True(Game.RunUntil(() => Game.Log.Contains("[Lobby] start")), Game.Log);
+			CloseDailyReward();
+			Assert.False(NameAsked());
+			Assert.DoesNotContain("USER_NAME_ASKED", Game.Log);
 		}
 
 		[Fact]

@@ -60,17 +60,6 @@ namespace DorteRia.Tests
 			Assert.NotEmpty(DeviceNotifications.Scheduled);
 		}
 
-		/// <summary>Starts the game again on the same device, keeping the saved PlayerPrefs.</summary>
-		static void Reboot()
-		{
-			string file = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
-			string saved = File.ReadAllText(file);
-			Game.Fresh();
-			File.WriteAllText(file, saved);
-			Engine.Reset();
-			new GameObject("Loader").AddComponent<Loader>();
-		}
-
 		/// <summary>Boots, makes the local profile differ from the server's, and boots again to the sync popup.</summary>
 		static PopupDataSync BootToDataSync(out int serverCoin)
 		{
@@ -79,7 +68,7 @@ namespace DorteRia.Tests
 			serverCoin = Game.User.basicUserData.coin;
 			Game.User.basicUserData.UpdateForDebugger(500);
 			Game.User.basicUserData.SetGIDForDebugger(7);
-			Reboot();
+			Game.Reboot();
 			PopupDataSync popup = null;
 			Assert.True(Game.RunUntil(() => (popup = Game.Find<PopupDataSync>("PopupDataSync") ?? UnityEngine.Object.FindObjectsOfType<PopupDataSync>().FirstOrDefault(p => p.gameObject.activeInHierarchy)) != null), Game.Log);
 			Game.Run(0.1f);
@@ -113,7 +102,7 @@ namespace DorteRia.Tests
 			Assert.True(Game.RunUntil(() => Game.Log.Substring(before.Length).Contains("/update 200")), Game.Log);
 
 			// The server now holds the local values: the next boot shows no sync popup.
-			Reboot();
+			Game.Reboot();
 			Assert.True(Game.RunUntil(() => Game.Log.Contains("[Lobby] start")), Game.Log);
 			Assert.Null(UnityEngine.Object.FindObjectsOfType<PopupDataSync>().FirstOrDefault(p => p.gameObject.activeInHierarchy));
 			Assert.Equal(serverCoin + 500, Game.User.basicUserData.coin);
@@ -126,7 +115,7 @@ namespace DorteRia.Tests
 			// A returning player whose profile matches the server goes straight to the lobby.
 			Game.Boot();
 			Assert.True(Game.RunUntil(() => Game.Log.Contains("/update 200")), Game.Log);
-			Reboot();
+			Game.Reboot();
 			Assert.True(Game.RunUntil(() => Game.Log.Contains("[Lobby] start")), Game.Log);
 			Assert.Contains("new member False", Game.Log);
 			Assert.Null(UnityEngine.Object.FindObjectsOfType<PopupDataSync>().FirstOrDefault(p => p.gameObject.activeInHierarchy));
