@@ -94,6 +94,7 @@ namespace DorteRia
         {
             if (GameConfig.IS_NEWMEMBER)
             {
+                isNewMember = true;
                 PlayerPrefs.SetString("WDate", System.DateTime.Now.ToString());
 
                 // Rounds elapsed time up to the next multiple of five seconds. Example: 12.3 s

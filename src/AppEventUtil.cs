@@ -20,16 +20,20 @@ namespace DorteRia
 		/// </summary>
 		public static int OUTOFMOVE_CNT = 0;
 
+		/// <summary>
+		/// The previous session's end as the saved profile held it. UserData keeps it here before
+		/// loading the profile restamps session_end_time; 0 for a new profile.
+		/// </summary>
+		public static int LAST_SESSION_END_TIME = 0;
+
 		private static int _sessionStartTime;
-		private static int _lastSessionEndTime;
 
 		/// <summary>
-		/// Keeps this session's start and the previous session's end as the profile holds them now.
+		/// Keeps this session's start.
 		/// </summary>
 		public static void recordSessionTime()
 		{
 			_sessionStartTime = Utils.GetCurrentTimeSecondFromEpoch();
-			_lastSessionEndTime = GetBasicUserData().session_end_time;
 		}
 
 		private static BasicUserData GetBasicUserData()
@@ -73,12 +77,12 @@ namespace DorteRia
 		}
 
 		/// <summary>
-		/// Uses the session end recorded by recordSessionTime, since loading the profile restamps
-		/// session_end_time; before that it reads the profile itself.
+		/// Uses the session end kept from before the profile was loaded, since loading restamps
+		/// session_end_time; a new profile has no previous session and counts from this one's start.
 		/// </summary>
 		public static int GetDaysSinceLastSessionEnd()
 		{
-			int sessionEnd = _sessionStartTime > 0 ? _lastSessionEndTime : GetBasicUserData().session_end_time;
+			int sessionEnd = LAST_SESSION_END_TIME > 0 ? LAST_SESSION_END_TIME : _sessionStartTime;
 			return GetDaysSinceCertainTimeUTC(sessionEnd);
 		}
 

@@ -29,9 +29,12 @@ namespace DorteRia
 			_params["TRAILER_STAGE_NUMBER"] = TRAILER_STAGE_NUMBER;
 			_params["TRAILER_FURNITURE_ID"] = TRAILER_FURNITURE_ID;
 			_params["TRAILER_FRUNITURE_ORDER"] = TRAILER_FRUNITURE_ORDER;
-			_params["TRAILER_FURNITURE_PRICE"] = SingletonForGameObject<DataManager>.Instance.GetSpecData().furnitureSpecData.GetEpisodeFurniture(TRAILER_STAGE_NUMBER).GetFurniturePrice(TRAILER_FURNITURE_ID);
+			int furniturePrice = SingletonForGameObject<DataManager>.Instance.GetSpecData().furnitureSpecData.GetEpisodeFurniture(TRAILER_STAGE_NUMBER).GetFurniturePrice(TRAILER_FURNITURE_ID);
+			_params["TRAILER_FURNITURE_PRICE"] = furniturePrice;
 			_params["HOW_MANY_CLICKS_BEFORE_FURNITURE_BUY"] = GameConfig.HOW_MANY_CLICKS_BEFORE_FURNITURE_BUY;
-			_params["PLAYER_COIN_BALANCE_BEFORE_EVENT"] = userData.coin;
+			// The purchase is already deducted, so the price is added back, as in
+			// MetaStageCompletedAppEvent.
+			_params["PLAYER_COIN_BALANCE_BEFORE_EVENT"] = userData.coin + furniturePrice;
 
 			_params["TRAILER_STAGE_PROGRESS"] = AppEventUtil.GetTrailerOpenedFurnitureNum(TRAILER_STAGE_NUMBER);
 			_params["INTERNAL_CODE_OF_FRUNITURE"] = Utility.UseStringBuilder("{0}_{1}_{2}", TRAILER_STAGE_NUMBER, TRAILER_FURNITURE_ID, TRAILER_FRUNITURE_ORDER);

@@ -107,6 +107,7 @@ namespace DorteRia
 			{
                 stringData = PlayerPrefsManager.GetString("bud");
 				_basicUserData = JsonUtility.FromJson<BasicUserData>(stringData);
+				AppEventUtil.LAST_SESSION_END_TIME = _basicUserData.session_end_time;
 				// Restamps the login and session times and saves right away.
 				_basicUserData.UpdateDateData();
 			}

@@ -1,5 +1,5 @@
-// Stand-in for the device's local notifications, plain: records what is scheduled and cancelled; a test or host sets
-// whether the app was launched from a notification, and which.
+// Stand-in for the device's local notifications, plain: records what is scheduled and cancelled. The app counts as
+// launched from the notification whose id the environment variable LAUNCH_NOTIFICATION_ID gives; a test may set it too.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,6 +17,16 @@ namespace LocalNotifications
 	public static class DeviceNotifications
 	{
 		static readonly List<ScheduledNotification> _scheduled = new List<ScheduledNotification>();
+
+		static DeviceNotifications()
+		{
+			int id;
+			if (int.TryParse(Environment.GetEnvironmentVariable("LAUNCH_NOTIFICATION_ID"), out id))
+			{
+				LaunchedFromNotification = true;
+				LaunchNotificationId = id;
+			}
+		}
 
 		/// <summary>A notification with the same id is replaced.</summary>
 		public static void Schedule(int id, string title, string text, DateTime fireTime)

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using DorteRia.PlayOn.RunAway.Ingame;
+using LocalNotifications;
 using UnityEngine;
 using Xunit;
 
@@ -108,10 +109,28 @@ namespace DorteRia.Tests
 			Assert.Contains("FB app event INGAME_ITEM_EARNED value=3 {ITEM_ID=11", log);
 			Assert.True(Game.RunUntil(() => Game.Log.Contains("/update 200")), Game.Log);
 
+			// Paused, a new member's session ticker stops; launched from a notification, its type is reported.
+			string before = Game.Log;
+			Engine.ApplicationPause(true);
+			Game.Run(6f);
+			Assert.DoesNotContain("FIRST_SESSION_TIME", Game.Since(before));
+			Assert.DoesNotContain("NOTIFICATION_FEEDBACK", Game.Log);
+			DeviceNotifications.LaunchNotificationId = (int)NotificationID.Daily24;
+			DeviceNotifications.LaunchedFromNotification = true;
+			Engine.ApplicationPause(false);
+			DeviceNotifications.LaunchedFromNotification = false;
+			Assert.Contains("FB app event NOTIFICATION_FEEDBACK value=1 {NOTIFICATION_TYPE=Daily 24}", Game.Log);
+
+			// The saved profile was installed three days ago and its last session ended two days ago.
+			Basic.reg_date -= 3 * 86400;
+			Basic.session_end_time -= 2 * 86400;
+			PlayerPrefsManager.SetString("bud", JsonUtility.ToJson(Basic));
 			Game.Reboot();
 			Assert.True(Game.RunUntil(() => Game.Log.Contains("[Lobby] start")), Game.Log);
 			Game.Run(3f);
 			log = Game.Log;
+			Assert.Contains("PLAYER_DAYS_SINCE_INSTALL=3", log.Split('\n').First(l => l.Contains("[AppEvent] DAILY_PLAYER_STATUS")));
+			Assert.Contains("PLAYER_DAYS_SINCE_LAST_SESSION_END=2", log.Split('\n').First(l => l.Contains("[AppEvent] DAILY_PLAYER_STATUS")));
 			Assert.Contains("IS_NEW_MEMBER=NO", log.Split('\n').First(l => l.Contains("[AppEvent] INITIAL_LOADING_TIME")));
 			Assert.DoesNotContain("ORGANIC_SEGMENTATION", log);
 			Assert.DoesNotContain("Initial Items When Unlocked", log);
