@@ -123,7 +123,7 @@ namespace DorteRia
 
 		/// <summary>
 		/// boosterFlag_: bit i set = booster slot i chosen. Past the last level (gid max_level + 1)
-		/// the last level is played again, the target PopupGamePlay shows as "Max Level".
+		/// the last one is played again: the "Max Level" that PopupGamePlay shows.
 		/// </summary>
 		public void GameStart(int boosterFlag_)
 		{
