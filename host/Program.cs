@@ -92,8 +92,9 @@ namespace DorteRia.Host
 		/// <summary>The in-game scene, to which the commands standing for the match-3 board report.</summary>
 		private static IngameScene Board()
 		{
-			IngameScene scene = SingletonForGameObject<IngameScene>.Instance;
-			if (!scene.gameObject.activeInHierarchy)
+			// Only a started, unended in-game scene is found: one never started does not exist yet.
+			IngameScene scene = UnityEngine.Object.FindObjectOfType<IngameScene>();
+			if (scene == null)
 				throw new InvalidOperationException("no level is being played");
 			return scene;
 		}
@@ -203,6 +204,8 @@ namespace DorteRia.Host
 				Console.WriteLine("text   " + PathOf(text.transform) + " = " + text.text);
 			foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.gameObject.activeInHierarchy))
 				Console.WriteLine("button " + PathOf(button.transform) + (button.interactable ? "" : " (not interactable)"));
+			foreach (CanvasGroup group in UnityEngine.Object.FindObjectsOfType<CanvasGroup>().Where(g => g.gameObject.activeInHierarchy))
+				Console.WriteLine("group  " + PathOf(group.transform) + " alpha " + group.alpha.ToString(CultureInfo.InvariantCulture));
 		}
 
 		private static void PrintPrefs()

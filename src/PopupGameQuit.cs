@@ -17,6 +17,7 @@ namespace DorteRia
 
         public void Start()
         {
+            destroyAfterUse = true;
             btnQuit.onClick.AddListener(OnClickQuit);
             btnClose.onClick.AddListener(OnClickClose);
             btnX.onClick.AddListener(OnClickClose);

@@ -32,6 +32,7 @@ namespace DorteRia
 
         public void Start()
         {
+            destroyAfterUse = true;
             btnBuy.onClick.AddListener(this.OnBtnBuy);
             btnClose.onClick.AddListener(this.OnBtnClose);
 

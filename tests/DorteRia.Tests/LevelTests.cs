@@ -193,6 +193,12 @@ namespace DorteRia.Tests
 			Assert.Contains("Player Did Quit", Game.Log);
 			Assert.Equal(lives - 1, Life.currentLife);    // the life went when the level started
 			Assert.False(Scene.gameObject.activeInHierarchy);
+
+			// A second level's quit popup is made afresh and opens visible.
+			PlayLevel();
+			Scene.OnQuit();
+			Game.Run(0.5f);
+			Assert.Equal(1f, Shown<PopupGameQuit>().slidePanel.GetComponent<CanvasGroup>().alpha);
 		}
 
 		[Fact]
