@@ -99,11 +99,19 @@ namespace DorteRia
         }
 
         /// <summary>
-        /// On failure the queued requests are discarded and their onFail callbacks are not called.
+        /// On failure the queued requests are discarded and their onFail callbacks are called.
         /// </summary>
         void OnFail()
         {
+            var listFail = new List<WaitPacketItem>(_listWaitPacketItem);
             OnCommon();
+            foreach(var item in listFail)
+            {
+                if(item.onFail != null)
+                {
+                    item.onFail();
+                }
+            }
         }
 
         void OnCommon()

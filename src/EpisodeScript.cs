@@ -38,11 +38,14 @@ namespace DorteRia
 				switch (scriptType)
 				{
 					case 0:
-						// Start rows whose id is a multiple of 100 are skipped; the title is never
-						// set here either.
+						// A start row whose id is a multiple of 100 is the episode's title, not a line.
 						if (scriptItem.id % 100 != 0)
 						{
 							startScriptList.Add(scriptItem);
+						}
+						else
+						{
+							episodeTitle = scriptItem.script;
 						}
 						break;
 					case 99:

@@ -5,7 +5,7 @@ namespace DorteRia
     /// <summary>
     /// One shop product, copied field by field from a server response entry.
     /// </summary>
-    public class JewelShopSpec : MonoBehaviour
+    public class JewelShopSpec
     {
         public int id;
         public int tier;

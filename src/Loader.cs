@@ -46,8 +46,7 @@ namespace DorteRia
 				yield return null;
 			}
 
-			// NetworkManager reports no failure for a verify that gets no answer, so an unreachable
-			// server is caught here.
+			// An unreachable server is caught here, before verify is sent.
 			if (irv_.currentNetStatus != InternetReachabilityVerifier.Status.NetVerified)
 			{
 				ShowNetworkFail(PopupNetworkDisconnected.INIT_VERIFY_NET_FAIL, NO_ANSWER_ERROR);

@@ -184,7 +184,7 @@ namespace DorteRia
         static char _directorySeparatorChar = Path.DirectorySeparatorChar;
         public void SendLocalPacket(string strPath_, object objData_)
         {
-            string strData = UnityEngine.JsonUtility.ToJson(objData_);
+            string strData = objData_ as string ?? UnityEngine.JsonUtility.ToJson(objData_);
             string[] aPath = strPath_.Split(_directorySeparatorChar);
             string strLast = aPath[aPath.Length - 1];
             string strPacketName = strLast.Split('.')[0];
@@ -213,6 +213,12 @@ namespace DorteRia
         {
             yield return request_;
 
+            _listUseRequest.Remove(request_);
+            if (_listAvailableRequest.Contains(request_) == false)
+            {
+                _listAvailableRequest.Add(request_);
+            }
+
             switch (request_.State)
             {
                 case HTTPRequestStates.ConnectionTimedOut:
@@ -222,6 +228,12 @@ namespace DorteRia
                     {
                         yield break;
                     }
+            }
+
+            // An answer with an error code (a rejected token too) was not taken, so the packet stays saved.
+            if (request_.Response == null || string.IsNullOrEmpty(request_.Response.DataAsText) || UnityEngine.JsonUtility.FromJson<ResPacketBase>(request_.Response.DataAsText).error > 0)
+            {
+                yield break;
             }
 
             Singleton<LocalPacketManager>.Instance.Delete(strPath_);
@@ -358,6 +370,11 @@ namespace DorteRia
                 case E_Packet.USER_INGAMEITEM_SET:
                 case E_Packet.DAILY_REWARD_SET:
                     {
+                        // An answer's error code comes from CheckError with no request; its handler calls onFail.
+                        if (request_ != null)
+                        {
+                            ExecuteOnFail(onFail_);
+                        }
                         break;
                     }
                 default:

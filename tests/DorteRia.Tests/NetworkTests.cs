@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text;
 using DorteRia;
 using DorteRia.PlayOn.RunAway.Ingame;
@@ -100,6 +101,43 @@ namespace DorteRia.Tests
 
 			Assert.Equal(uid, SingletonForGameObject<DataSyncManager>.Instance.userServerData.user.uid);
 			Assert.Equal(dailyReward, GameConfig.HAS_DAILY_REWARD);
+		}
+
+		[Fact]
+		public void UnreachableServerReachesUserGetFailure()
+		{
+			Game.Boot();
+			GameConfig.SERVER_URL = "http://127.0.0.1:1/v1";
+			Assert.False(UserGet());
+		}
+
+		[Fact]
+		public void FailedVerifyForExpiredTokenReachesQueuedUserGetFailure()
+		{
+			Game.Boot();
+			Token.exp = Token.iat - 3600;
+			GameConfig.SERVER_URL = Game.ServerPrefix + "v1/missing";
+			Assert.False(UserGet());
+			Assert.Contains("/v1/missing/auth/verify", Game.Log);
+		}
+
+		[Fact]
+		public void SavedPacketStaysUntilServerTakesItsText()
+		{
+			Game.Boot();
+			string path = Singleton<LocalPacketManager>.Instance.Write(new NicknameReq { nickname = "Saved Name" }, "USER_NAME");
+			int uid = GameConfig.CA_UID;
+			GameConfig.CA_UID = 99999;
+			int mark = Game.Log.Length;
+			Net.SendLocalPacket(path, File.ReadAllText(path));
+			GameConfig.CA_UID = uid;
+			Assert.True(Game.RunUntil(() => LogSince(mark).Contains("/v1/user/99999/nickname 200 error 1001")), LogSince(mark));
+			Assert.False(Game.RunUntil(() => !File.Exists(path), 2f), "the refused packet was deleted");
+
+			Net.SendLocalPacket(path, File.ReadAllText(path));
+			Assert.True(Game.RunUntil(() => !File.Exists(path)), Game.Log);
+			Assert.True(UserGet());
+			Assert.Equal("Saved Name", SingletonForGameObject<DataSyncManager>.Instance.userServerData.user.nickname);
 		}
 
 		[Fact]
