@@ -83,8 +83,8 @@ namespace DorteRia
         {
             _isSelected = !_isSelected;
             goSelected.SetActive(_isSelected);
-            // While selected, the count is hidden behind the selected icon.
-            _tfItemCount.gameObject.SetActive(!_isSelected);
+            // While selected, the count is hidden behind the selected icon; a count of zero stays hidden.
+            _tfItemCount.gameObject.SetActive(!_isSelected && _itemSpec.item_cnt > 0);
             _goSelectedIcon.SetActive(_isSelected);
             _goAddIcon.SetActive(_itemSpec.item_cnt == 0);
 

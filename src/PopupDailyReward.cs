@@ -193,8 +193,9 @@ namespace DorteRia
         {
             goEffect_1.SetActive(false);
             goEffect_2.SetActive(false);
-            // Close is disabled at once so a second tap cannot start a second close sequence.
+            // Close and claim are disabled at once so a second tap cannot start a second close sequence.
             btnClose.interactable = false;
+            btnClaim.interactable = false;
             SingletonForGameObject<SoundManager>.Instance.sfx.Play(E_SFX.st_sfx_common_button_tap);
             StartCoroutine(ProcessPopupClose());
         }

@@ -74,9 +74,9 @@ namespace DorteRia
             AnimationPlayer.PlayMecanim(popupAni, "complete_idle");
 
             skAniReward.gameObject.SetActive(true);
-            // Order 11 puts the box above the character at 12 only while opening; after that it
+            // Order 13 puts the box above the character at 12 only while opening; after that it
             // drops to 10.
-            skAniReward.gameObject.GetComponent<MeshRenderer>().sortingOrder = 11;
+            skAniReward.gameObject.GetComponent<MeshRenderer>().sortingOrder = 13;
             AnimationPlayer.PlaySpine(skAniReward, "box_open", OnRewardOpenComplete);
 
             SingletonForGameObject<LobbyUIManager>.Instance.uiBottomTrailerProgress.SetRewardVisible(false);

@@ -236,6 +236,7 @@ namespace DorteRia
                 if (level != null && level.game != null && level.game.Count > 0)
                 {
                     goBoosterIcon[j].GetComponent<BoosterItemSlot>().SetIndex(j, (level.game[0].boosters >> j) % 2);
+                    goBoosterIcon[j].GetComponent<BoosterItemSlot>().OnItemBuy -= OnItemBuy;
                     goBoosterIcon[j].GetComponent<BoosterItemSlot>().OnItemBuy += OnItemBuy;
                 }
             }

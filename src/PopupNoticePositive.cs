@@ -148,7 +148,7 @@ namespace DorteRia
 				break;
 
 			case PositiveNoticeType.NORMAL_UPDATE:
-				SetButtons(true, "Update!", "Later");
+				SetButtons(false, "Update!", "Later");
 				tfTitle.text = NORMAL_UPDATE_TITLE;
 				tfDescription.text = NORMAL_UPDATE_DESCRIPTION;
 				goType.transform.GetChild(0).gameObject.SetActive(false);
@@ -157,12 +157,12 @@ namespace DorteRia
 				_curerntImg = goEMark;
 				break;
 
-			// The default case leaves _curerntImg at whatever an earlier call set, or null on the
-			// first call.
+			// Any other type is an error notice, shown with the exclamation mark.
 			default:
 				SetButtons(true, "Close");
 				tfTitle.text = "Unknown error";
 				tfDescription.text = "Sorry, an unknown error occured.";
+				_curerntImg = goEMark;
 				break;
 			}
 

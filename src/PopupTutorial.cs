@@ -17,6 +17,7 @@ namespace DorteRia
 		public void Set(int index, Action onClose_)
 		{
 			_onClose = onClose_;
+			_curPhase = 0;
 			
 			Transform trans = gameObject.transform.GetChild(1);
 
@@ -42,11 +43,12 @@ namespace DorteRia
 			}
 			
 			// Every button in the group, active or not, moves to the next page. Calling Set again
-			// on the same group adds the listeners a second time.
+			// on the same group replaces the listeners rather than adding them a second time.
 			var btnArray = nextTrans.GetComponentsInChildren<Button>(true);
 			
 			foreach (var itr in btnArray)
 			{
+				itr.onClick.RemoveListener(OnClickNext);
 				itr.onClick.AddListener(OnClickNext);
 			}
 		}
@@ -57,8 +59,7 @@ namespace DorteRia
 
 			++_curPhase;
 			
-			// Past the last page the tutorial hides. _curPhase is never reset, so the count
-			// carries across calls to Set.
+			// Past the last page the tutorial hides. Set starts the count again at the first page.
 			if(_curPhase >= _arrPhaseObj.Length)
 			{
 				Hide();

@@ -121,6 +121,23 @@ namespace DorteRia.Tests
 			Assert.Equal(3, State.CurrentLevel);
 		}
 
+		[Fact]
+		public void BoosterWithoutStockOpensTheShopOnceWhenThePlayPopupIsShownAgain()
+		{
+			Game.Boot();
+			Game.User.basicUserData.SetGIDForDebugger(15);
+			OpenPlayPopup();
+			Game.Click("buttonCancel");
+			Game.Run(1f);
+			OpenPlayPopup();
+			AudioSource.playedClips.Clear();
+			Game.Click("goBoosterIcon0/btnItem");
+			Game.Run(1f);
+			Assert.NotNull(Shown<PopupItemShop>());
+			Assert.Single(AudioSource.playedClips, "st_sfx_common_button_tap");
+			Assert.Single(AudioSource.playedClips, "st_sfx_common_pop_in");
+		}
+
 		static GameRetryBoard ShowFail(Action onClose)
 		{
 			Game.User.basicUserData.SetGIDForDebugger(15);
@@ -294,7 +311,11 @@ namespace DorteRia.Tests
 			Game.Boot();
 			Life.Decrease();
 			bool closed = false;
-			Game.Show<PopupEpisodeComplete>(E_Resource.PopupEpisodeComplete).Set(() => closed = true);
+			PopupEpisodeComplete popup = Game.Show<PopupEpisodeComplete>(E_Resource.PopupEpisodeComplete);
+			popup.Set(() => closed = true);
+			// The opening box is drawn above the character.
+			Assert.True(Game.RunUntil(() => popup.skAniReward.gameObject.activeSelf, 10f));
+			Assert.True(popup.skAniReward.GetComponent<MeshRenderer>().sortingOrder > popup.goActressContainer.transform.GetChild(0).GetComponent<MeshRenderer>().sortingOrder);
 			Assert.True(Game.RunUntil(() => Game.Find<Button>("btnContinue") != null, 10f));
 			Assert.False(Life.isUnlimitedMode);
 			Game.Click("btnContinue");
@@ -371,6 +392,12 @@ namespace DorteRia.Tests
 			Game.Run(0.5f);
 			Assert.True(closed);
 			Assert.Null(Shown<PopupTutorial>());
+
+			// Shown again, it starts at the first page and one tap turns one page.
+			tutorial = Game.Show<PopupTutorial>(E_Resource.PopupTutorial);
+			tutorial.Set(1, null);
+			Game.Click("tutPage0");
+			Assert.True(Shown<PopupTutorial>() != null && pages[1].activeSelf && !pages[2].activeSelf);
 		}
 	}
 }
