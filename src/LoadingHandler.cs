@@ -9,11 +9,11 @@ namespace DorteRia
 
 
 		/// <summary>
-		/// Fading out and fading in are not cancelled against each other. Calling Show during a
-		/// running FadeOut lets both coroutines write alpha.
+		/// A running fade is stopped first, so a FadeOut does not hide the loading screen shown here.
 		/// </summary>
 		public void ShowLoading(bool bUseFadeEffect_ = true)
 		{
+			StopAllCoroutines();
 			if ( bUseFadeEffect_ ) {
 				canvasLoading.gameObject.SetActive (true);
 				StartCoroutine (FadeIn (canvasLoading));

@@ -35,13 +35,13 @@ namespace DorteRia
 		}
 
 		/// <summary>
-		/// Starts from the current gid so an unparseable entry keeps it; TryParse still overwrites
-		/// level with 0 on failure, so bad input sets level 0.
+		/// An unparseable entry keeps the current gid.
 		/// </summary>
 		void onEditLevel(string content)
 		{
-			int level = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.gid;
-			int.TryParse(content, out level);
+			int level;
+			if(!int.TryParse(content, out level))
+				level = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.gid;
 			SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.SetGIDForDebugger(level);
 			SingletonForGameObject<LobbyUIManager>.Instance.uiBottomPlayBtn.SetValue(level);
 		}
@@ -52,8 +52,9 @@ namespace DorteRia
 		/// </summary>
 		void onEditLevel2(string content)
 		{
-			int level = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.gid;
-			int.TryParse(content, out level);
+			int level;
+			if(!int.TryParse(content, out level))
+				level = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.gid;
 			SingletonForGameObject<Lobby>.Instance.GameStart2(level);
 		}
 	}

@@ -205,13 +205,12 @@ namespace DorteRia
 			WWW www = new WWW("http://graph.facebook.com/" + facebookId
 				+ "/picture?width=110&height=110&type=square&redirect=true");
 			// Yielding a WWW waits for the request, so isDone is true afterwards even when it
-			// failed.
+			// failed; the error tells.
 			yield return www;
 			
-			if(www.isDone)
+			if(string.IsNullOrEmpty(www.error))
 			{
-				var profile = new Texture2D(110, 110);
-				profile = www.texture;
+				var profile = www.texture;
 				
 				profileImg.gameObject.SetActive(true);
 				goDummy.SetActive(false);
@@ -219,6 +218,7 @@ namespace DorteRia
 				// The sprite rect is fixed at 110x110 to match the size asked for in the URL.
 				profileImg.sprite = Sprite.Create (profile, new Rect (0, 0, 110, 110), new Vector2 (1.0f, 1.0f));
 			}
+			www.Dispose();
 		}
 
 		//---------------------

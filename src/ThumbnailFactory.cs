@@ -260,9 +260,9 @@ namespace DorteRia
 
             if(destroy_)
             {
-                // Destroying leaves the key in _thumbnailDic, so a later SetFurnitureThumbnail for
-                // it finds the destroyed object.
+                // The key is forgotten too, so a later SetFurnitureThumbnail for it builds a new one.
                 Destroy(furniture);
+                _thumbnailDic.Remove(key);
             }
             else
             {

@@ -60,8 +60,7 @@ namespace DorteRia
 			SliderAwake();
 			
 			_isTyping = false;
-			// Listeners are added on every StartScene; EndScene removes only the skip listener, so
-			// repeated starts stack OnBtnNext calls.
+			// Listeners are added on every StartScene and removed by EndScene.
 			btnSkip.onClick.AddListener(OnBtnSkip);
 			btnTestNext.onClick.AddListener(OnBtnNext);
 			
@@ -74,16 +73,17 @@ namespace DorteRia
 		{
 			Show(false);
 			btnSkip.onClick.RemoveListener(OnBtnSkip);
+			btnTestNext.onClick.RemoveListener(OnBtnNext);
 		}
 
 		public override void OnSlideStart()
 		{
 			_isReady = false;
-			// Pop-in sound is delayed to match the character's slide, which uses the same delay.
-			Invoke("PlayAppearSound", _characterDelay);
 			
 			if(isVisible == true)
 			{
+				// Pop-in sound is delayed to match the character's slide, which uses the same delay.
+				Invoke("PlayAppearSound", _characterDelay);
 				if(_waitingScript != null)
 				{
 					SetCharacterAni(_waitingScript.name, _waitingScript.resource_name, _waitingScript.action, true);

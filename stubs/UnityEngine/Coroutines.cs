@@ -104,8 +104,8 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Sends nothing: it completes after 0.1 s of engine time with a blank texture.</summary>
-	public class WWW : CustomYieldInstruction
+	/// <summary>Sends nothing: it completes after 0.1 s of engine time with a blank texture and no error.</summary>
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		const float LoadTime = 0.1f;
 		readonly double _doneAt;
@@ -120,6 +120,8 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public bool isDone { get { return Engine._time >= _doneAt; } }
 		public Texture2D texture { get { return _texture ?? (_texture = new Texture2D(8, 8)); } }
+		public string error { get { return null; } }
 		public override bool keepWaiting { get { return !isDone; } }
+		public void Dispose() { }
 	}
 }

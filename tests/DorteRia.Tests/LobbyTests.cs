@@ -111,6 +111,22 @@ namespace DorteRia.Tests
 		}
 
 		[Fact]
+		public void DialogueBoardStartedAgainAfterEndSceneTakesOneStepATap()
+		{
+			BootToLobby();
+			UIBoardScript board = SingletonForGameObject<LobbyUIManager>.Instance.uiBoardScript;
+			board.EndScene();
+			board.StartScene(false);
+			Pick("SelectIcon_1", 2);
+			Game.Click("btnConfirm");
+			Assert.True(Game.RunUntil(() => Game.Find<Text>("tfScript") != null && Game.Find<Text>("tfScript").text.Length > 0), Game.Log);
+
+			Game.Click("btnTestNext");
+			Assert.Equal("That looks great!", Game.Find<Text>("tfScript").text);
+			Assert.DoesNotContain("CUTSCENE_END value=1 {CUTSCENE_ID=101", Game.Log);
+		}
+
+		[Fact]
 		public void DecoratingBuysWithCoinsChangesStyleAndCancelUndoesPreview()
 		{
 			BootToLobby();
@@ -139,6 +155,21 @@ namespace DorteRia.Tests
 			Assert.Null(Game.Find<Button>("Furniture_1_2"));
 			Assert.Equal(0, Episode(1).GetFurnitureType(2));
 			Assert.Equal(coins - 60, Game.User.basicUserData.coin);
+		}
+
+		[Fact]
+		public void StyleThumbnailDestroyedIsBuiltAgainWhenAskedAgain()
+		{
+			BootToLobby();
+			ThumbnailFactory factory = new ThumbnailFactory();
+			Transform button = SingletonForGameObject<LobbyUIManager>.Instance.uiBoardSelect.buttonList[0].transform;
+			factory.SetFurnitureThumbnail(1, 1, 1, button);
+			factory.DisableFurniture(1, 1, 1, true);
+			Game.Run(0.1f);
+
+			GameObject thumbnail = factory.SetFurnitureThumbnail(1, 1, 1, button);
+			Assert.True(thumbnail != null && thumbnail.activeInHierarchy);
+			Assert.Equal(button, thumbnail.transform.parent);
 		}
 
 		/// <summary>Buys episode 1's ten furniture and continues from its complete popup to the roadmap.</summary>
