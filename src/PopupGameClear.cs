@@ -31,7 +31,10 @@ namespace DorteRia
         public void OnClickClose()
         {
             SingletonForGameObject<SoundManager>.Instance.sfx.Play(E_SFX.pt_sfx_common_button);
-            // Set stores _onClose, but this handler never invokes it.
+            if (_onClose != null)
+            {
+                _onClose();
+            }
             this.Hide();
             
         }

@@ -35,6 +35,8 @@ namespace DorteRia
             _retryBoard.OnItemPopupIn = OnItemPopupIn;
             _retryBoard.OnItemPopupOut = OnItemPopupOut;
 
+            _actressHomePos = actressContainer.transform.localPosition;
+
             Color color = gameObject.transform.GetChild(0).GetComponent<Image>().color;
             color.a = 0f;
             gameObject.transform.GetChild(0).GetComponent<Image>().color = color;
@@ -94,8 +96,6 @@ namespace DorteRia
 
         void SetCharacters()
         {
-            _actressHomePos = actressContainer.transform.localPosition;
-
             SetActress();
 
             _slateAni = SingletonForGameObject<CharacterFactory>.Instance.GetCharacter("POPUP_SLATE");

@@ -36,6 +36,7 @@ namespace DorteRia
 
             btnQuit.interactable = true;
             btnClose.interactable = true;
+            btnX.interactable = true;
         }
 
         IEnumerator ProcessPopupOpen()
@@ -76,6 +77,7 @@ namespace DorteRia
         {
             btnQuit.interactable = false;
             btnClose.interactable = false;
+            btnX.interactable = false;
 
             SingletonForGameObject<SoundManager>.Instance.sfx.Play(E_SFX.st_sfx_common_button_tap);
 
@@ -95,6 +97,7 @@ namespace DorteRia
         {
             btnQuit.interactable = false;
             btnClose.interactable = false;
+            btnX.interactable = false;
 
             SingletonForGameObject<SoundManager>.Instance.sfx.Play(E_SFX.st_sfx_common_button_tap);
 

@@ -362,8 +362,10 @@ namespace DorteRia
             // moves.
             if (hasJewelCount >= jewelCount)
             {
-                // Disabled at once so a second tap during the close animation cannot buy twice.
+                // Both buttons are disabled at once so a second tap during the close animation
+                // cannot buy twice or start a second close.
                 btnAddMoves.interactable = false;
+                btnClose.interactable = false;
 
                 AppEventUtil.OUTOFMOVE_CNT++;
                 SingletonForGameObject<GameState>.Instance.CurrentMove += 5;
@@ -473,6 +475,9 @@ namespace DorteRia
 
         private void OnClickCancel()
         {
+            // Disabled at once so a second tap during the close animation cannot start another close.
+            btnClose.interactable = false;
+            btnAddMoves.interactable = false;
             SingletonForGameObject<SoundManager>.Instance.sfx.Play(E_SFX.st_sfx_level_heart_brake);
             FailPopup();
         }

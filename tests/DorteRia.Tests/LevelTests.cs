@@ -250,6 +250,22 @@ namespace DorteRia.Tests
 		}
 
 		[Fact]
+		public void GameClearClaimTellsTheCallerItClosed()
+		{
+			Game.Boot();
+			int closed = 0;
+			GameObject go = UnityEngine.Object.Instantiate(SingletonForGameObject<ResourceManager>.Instance.GetByStr("PopupGameClear"));
+			go.transform.SetParent(PopupSingletonForGameObject<PopupManager, AbstractPopup>.Instance.transform, false);
+			PopupGameClear popup = go.GetComponent<PopupGameClear>();
+			popup.Show();
+			popup.Set(() => closed++);
+			Game.Run(1f);
+			Game.Click("PopupGameClear(Clone)/btnClaim");
+			Assert.Equal(1, closed);
+			Assert.Null(Shown<PopupGameClear>());
+		}
+
+		[Fact]
 		public void OutOfMovesBoughtMovesGoOnOnceAndGivingUpRetriesWithBoostersOrReturnsToLobby()
 		{
 			Game.Boot();
@@ -269,7 +285,13 @@ namespace DorteRia.Tests
 			Scene.OnOutOfMoves();
 			Game.Run(1.5f);
 			Game.Click("PopupIngameOutOfMoves(Clone)/btnClose");
+			// A quick second tap during the close animation, taken only by an interactable button.
+			Button cancel = Game.Find<Button>("PopupIngameOutOfMoves(Clone)/btnClose");
+			if (cancel.interactable)
+				cancel.onClick.Invoke();
 			Game.Run(1.5f);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<GameRetryBoard>());
+			Assert.Single(Game.Since(before).Split('\n'), l => l.Contains("[AppEvent] LIFE_SPENT") && l.Contains("Game Over"));
 			Game.Click("GameRetryBoard(Clone)/goBoosterIcon0/btnItem");
 			Game.Click("GameRetryBoard(Clone)/buttonPlay");
 			Assert.True(Game.RunUntil(() => Game.Since(before).Contains("[IngameScene] level 15: 29 moves")), Game.Log);

@@ -249,6 +249,10 @@ namespace DorteRia.PlayOn.RunAway.Ingame
 
 		public void OnBtnClose()
 		{
+			if (_onClose != null)
+			{
+				_onClose();
+			}
 			Hide();
 		}
 
