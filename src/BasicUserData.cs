@@ -97,7 +97,7 @@ namespace DorteRia
 			}
 			else
 			{
-				life_time = Utils.GetTargetTimeSecondFromEpoch(addedSeconds_ + life_time);
+				life_time += addedSeconds_;
 			}
 
 			SaveUserData();

@@ -31,13 +31,11 @@ namespace DorteRia
 		}
 
 		/// <summary>
-		/// A duration gives that many seconds from now; a value already past now is a time point
-		/// (an end time plus added seconds) and is kept as it is.
+		/// UTC seconds since 1970, addSeconds from now.
 		/// </summary>
 		public static int GetTargetTimeSecondFromEpoch(int addSeconds)
 		{
-			int now = GetCurrentTimeSecondFromEpoch();
-			return addSeconds > now ? addSeconds : now + addSeconds;
+			return GetCurrentTimeSecondFromEpoch() + addSeconds;
 		}
 
 		/// <summary>

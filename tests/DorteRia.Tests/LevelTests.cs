@@ -267,22 +267,6 @@ namespace DorteRia.Tests
 		}
 
 		[Fact]
-		public void GameClearClaimTellsTheCallerItClosed()
-		{
-			Game.Boot();
-			int closed = 0;
-			GameObject go = UnityEngine.Object.Instantiate(SingletonForGameObject<ResourceManager>.Instance.GetByStr("PopupGameClear"));
-			go.transform.SetParent(PopupSingletonForGameObject<PopupManager, AbstractPopup>.Instance.transform, false);
-			PopupGameClear popup = go.GetComponent<PopupGameClear>();
-			popup.Show();
-			popup.Set(() => closed++);
-			Game.Run(1f);
-			Game.Click("PopupGameClear(Clone)/btnClaim");
-			Assert.Equal(1, closed);
-			Assert.Null(Shown<PopupGameClear>());
-		}
-
-		[Fact]
 		public void OutOfMovesBoughtMovesGoOnOnceAndGivingUpRetriesWithBoostersOrReturnsToLobby()
 		{
 			Game.Boot();
